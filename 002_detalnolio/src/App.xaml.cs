@@ -1,0 +1,99 @@
+using NLog;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using ControlzEx.Theming;
+using System.Web;
+using TALNOLIO_SDK_Common.Model;
+
+namespace de.talnolio
+{
+    /// <summary>
+    /// Interaktionslogik für App.xaml
+    /// </summary>
+    public partial class App : System.Windows.Application
+    {
+        public static string ProjArg;
+        private static readonly Logger LOG = LogManager.GetCurrentClassLogger();
+
+        public enum AppMode { PUBLIC, BUSINESS, INTERNAL, INTERNAL_MACHINE };
+
+        public static AppMode Mode = AppMode.PUBLIC;
+        
+        public static readonly string protocolName = "nfc21tools";
+        public static readonly int REMOVECOLON = 1;
+        public static readonly string MUXEX_NAME = "nfc21tool-mutex";
+        public static readonly string PIPE_NAME = "nfc21tool-args-pipe";
+        public static readonly string PROJECT_FN = "nfcproj";
+        public static List<NfcDevice> allDevices = new List<NfcDevice>();
+
+        public static List<String> Parameters;
+
+        public static readonly bool UFRNANOONLINE = false;
+
+        public static readonly string registerAppLink = "registerAppLink";
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            // Hooked first so errors while parsing arguments are shown too.
+            AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+         
+            // PUBLIC keeps the default theme.
+            if (App.Mode == AppMode.PUBLIC)
+            {
+            }
+            else
+            {
+                ThemeManager.Current.ChangeTheme(Application.Current, "Light.Steel");
+            }
+
+
+            LOG.Debug("Program arguments");
+            ProjArg = "";
+            foreach (string arg in e.Args)
+            {
+                LOG.Debug(arg);
+
+                // The first match per argument wins; across arguments the last match overwrites
+                // ProjArg.
+                if (arg.Contains(PROJECT_FN))
+                {
+                    ProjArg = arg;
+                    continue;
+                }
+
+                if (arg.Contains(registerAppLink))
+                {
+                    ProjArg = arg;
+                    continue;
+                }
+
+                if (arg.Contains(protocolName))
+                {
+                    ProjArg = protocolName;
+                    // Assumes the scheme and one colon lead the argument: "nfc21tools:a=1&b=2"
+                    // loses 10+1 chars, leaving "a=1&b=2".
+                    string cleanedArg = arg.Remove(0, protocolName.Length+REMOVECOLON);
+                    string[] paramArr = cleanedArg.Split("&");
+                    // Parameters stays null unless a protocol argument arrives.
+                    Parameters = new List<string>();
+                    foreach (var param in paramArr)
+                    {
+                        // Decoding after the split keeps an encoded %26 inside its value instead
+                        // of splitting on it.
+                        string cleanParam = HttpUtility.UrlDecode(param);
+                        Parameters.Add(cleanParam);
+                    }
+                }
+            }
+
+            // Called after parsing so the startup window sees ProjArg and Parameters.
+            base.OnStartup(e);
+        }
+
+        private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
+        {
+            MessageBox.Show(e.ExceptionObject.ToString());
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Windows;
+using System.Windows.Forms;
+
+namespace de.talnolio
+{
+    /// <summary>
+    /// Interaction logic for StartScreen.xaml
+    /// </summary>
+    public partial class StartScreen : Window
+    {
+        public StartScreen()
+        {
+            InitializeComponent();
+
+            System.Windows.Application current = System.Windows.Application.Current;
+            Window mainWindow = current.MainWindow;
+            // 300 and 320 are the Width and Height from the XAML, so the splash is centred on the
+            // main window. For example, Left 100 and Width 900 give 400.
+            Left = mainWindow.Left + ((mainWindow.Width - 300) / 2);
+            Top = mainWindow.Top + ((mainWindow.Height - 320) / 2);
+        }
+
+        private readonly Timer timer = new Timer();
+
+        protected override void OnActivated(EventArgs e)
+        {
+            base.OnActivated(e);
+            // The Windows Forms timer ticks on the UI thread, so Close runs there after two
+            // seconds.
+            timer.Interval = 2000;
+            timer.Tick += new EventHandler(timer_Tick);
+            timer.Start();
+        }
+
+        private void timer_Tick(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+    }
+}
