@@ -1,6 +1,9 @@
 using NLog;
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Pipes;
+using System.Threading;
 using System.Windows;
 using ControlzEx.Theming;
 using System.Web;
@@ -28,6 +31,7 @@ namespace de.talnolio
         public static List<NfcDevice> allDevices = new List<NfcDevice>();
 
         public static List<String> Parameters;
+        private static Mutex instanceMutex;
 
         public static readonly bool UFRNANOONLINE = false;
 
@@ -37,6 +41,25 @@ namespace de.talnolio
         {
             // Hooked first so errors while parsing arguments are shown too.
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+
+            // A second start hands its arguments to the running instance's pipe, one per line, and
+            // ends without a window. The first instance holds the mutex while it runs.
+            instanceMutex = new Mutex(true, MUXEX_NAME, out bool firstInstance);
+            if (!firstInstance)
+            {
+                using (NamedPipeClientStream client = new NamedPipeClientStream(".", PIPE_NAME, PipeDirection.InOut, PipeOptions.CurrentUserOnly))
+                using (StreamWriter writer = new StreamWriter(client))
+                {
+                    client.Connect(5000);
+                    foreach (string arg in e.Args)
+                    {
+                        writer.WriteLine(arg);
+                    }
+                }
+                StartupUri = null;
+                Shutdown();
+                return;
+            }
          
             // PUBLIC keeps the default theme.
             if (App.Mode == AppMode.PUBLIC)

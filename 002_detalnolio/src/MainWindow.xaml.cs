@@ -492,6 +492,7 @@ namespace de.talnolio
                 writejustonce.IsChecked = Properties.Settings.Default.writejustonce;
                 Lock_Tags.IsChecked = Properties.Settings.Default.writelock;
                 dataHasChanged = true;
+                UpdateHistory();
             }
             else
             {
@@ -658,6 +659,7 @@ namespace de.talnolio
                 binaryControl.InitializeGridAndList();
                 multiControl.InitializeGridAndList();
                 dnaControl.InitializeGridAndList();
+                UpdateHistory();
                 Properties.Settings.Default.projectPath = filepath;
                 Properties.Settings.Default.Save();
                 invalidateBindings();
@@ -867,6 +869,7 @@ namespace de.talnolio
             writejustonce.IsChecked = Properties.Settings.Default.writejustonce;
             Lock_Tags.IsChecked = Properties.Settings.Default.writelock;
             dataHasChanged = true;
+            UpdateHistory();
         }
 
         /// <summary>
@@ -1435,7 +1438,7 @@ namespace de.talnolio
             openFileDialog.ShowDialog();
             if (openFileDialog.FileName != "")
             {
-                Excel_type excel_Type = ExcelHelper.getExcelType(openFileDialog.FileName);
+                Excel_type excel_Type = ExcelHelper.getExcelType(openFileDialog.FileName, 0);
                 List<DataRow> rows;
                 if (excel_Type == Excel_type.TEXT_TEMPLATE)
                 {

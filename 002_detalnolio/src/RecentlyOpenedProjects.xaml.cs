@@ -1,6 +1,4 @@
-using de.welsarex.util;
 using FontAwesome5;
-using UiTool;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;

@@ -792,6 +792,95 @@ namespace de.talnolio
         }
 
         /// <summary>
+        /// Writes the prepared tag through the SDK, then locks it and changes a DNA tag's keys as
+        /// asked. A good write is counted on the model tag and in the dialog, logged, and saved with
+        /// the project. This runs on the SDK's thread, so the UI is only touched through the
+        /// dispatcher.
+        /// </summary>
+        private void ExecuteWrite(Tag tag, bool writelock, string description)
+        {
+            UpdateStatusConsole(Properties.Resources.writeWindow_Writing);
+
+            // Payload is what the tag held when it was read; the prepared data lie elsewhere.
+            oldPayload = tag.Payload;
+            recordsAvailable = oldPayload != null && oldPayload.Length > 0;
+            if (!overrideTags && recordsAvailable)
+            {
+                tagIsDna = false;
+                LOG.Info(Properties.Resources.writeWindow_alreadyWrittenBefore);
+                UpdateStatusConsole(Properties.Resources.writeWindow_alreadyWrittenBefore);
+                return;
+            }
+
+            try
+            {
+                currentWriteSuccessfull = sdk.WriteTag(tag) && (!writelock || sdk.LockTag(tag));
+            }
+            catch (Exception ex)
+            {
+                LOG.Error(ex, "Could not write tag " + tag.UID);
+                currentWriteSuccessfull = false;
+            }
+
+            if (currentWriteSuccessfull && tagIsDna && !ufrUtil.ChangeDnaKeys(tag, currentMasterKey, newMasterKey, sdmMetaKey, sdmFileKey))
+            {
+                tagIsDna = false;
+                currentWriteSuccessfull = false;
+                LOG.Error(Properties.Resources.write_Window_DnaErrorWhileWriting);
+                UpdateStatusConsole(Properties.Resources.write_Window_DnaErrorWhileWriting);
+                return;
+            }
+            tagIsDna = false;
+
+            if (!currentWriteSuccessfull)
+            {
+                LOG.Error(Properties.Resources.write_Window_ErrorWhileWriting);
+                UpdateStatusConsole(Properties.Resources.write_Window_ErrorWhileWriting);
+                return;
+            }
+
+            UpdateStatusConsole(writelock ? Properties.Resources.writeWindow_TagSuccessfulLocked : Properties.Resources.writeWindow_TagSuccessfulWritten);
+            currentTagWritten = true;
+            tagModelToWrite.timesWritten += 1;
+            tagModelToWrite.lastWritten = DateTime.Now;
+            currentCount += 1;
+            totalCount += 1;
+
+            // The description is quoted, because a vCard's text spans several lines.
+            string line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ";" + tag.UID + ";\"" + description.Replace("\"", "\"\"") + "\"";
+            UpdateWriteLog(line);
+            if (logSession != null)
+            {
+                if (streamwriter == null)
+                {
+                    streamwriter = new StreamWriter(logSession, true);
+                }
+                streamwriter.WriteLine(line);
+                streamwriter.Flush();
+            }
+
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                UpdateCounter(currentCount, Int32.Parse(jumpTagsCountField.Text), totalCount);
+                parent.SaveWriteProgress();
+
+                if (App.Mode == App.AppMode.INTERNAL_MACHINE)
+                {
+                    successCounter++;
+                    if (successCounter >= counterLimit)
+                    {
+                        control.StopMotor();
+                        activeMotor = false;
+                        StartButton.IsEnabled = true;
+                        UpdateStatusConsole(Properties.Resources.writeWindow_codingmachine_completed);
+                    }
+                }
+
+                HandleJump();
+            }));
+        }
+
+        /// <summary>
         /// With clear set, the whole log is replaced by text and no newline is added. Otherwise
         /// text is added as a new line. The view is updated through the dispatcher because this is
         /// also reached from SDK event handlers.

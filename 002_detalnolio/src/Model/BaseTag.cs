@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using System.Windows.Controls;
 using System.Xml.Serialization;
 
 namespace de.talnolio.Model
