@@ -42,21 +42,28 @@ namespace SelsaNix.Tests
             return File.ReadAllText(stateFile);
         }
 
-        [Fact]
-        public void ProgramPrintsHelloMotor()
+        private static string ConsoleOutput(Action action)
         {
             StringWriter output = new StringWriter();
             TextWriter console = Console.Out;
             Console.SetOut(output);
             try
             {
-                typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+                action();
             }
             finally
             {
                 Console.SetOut(console);
             }
-            Assert.Equal("Hello Motor!", output.ToString().Trim());
+            return output.ToString();
+        }
+
+        [Fact]
+        public void ProgramPrintsHelloMotor()
+        {
+            string output = ConsoleOutput(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] }));
+
+            Assert.Equal("Hello Motor!", output.Trim());
         }
 
         [Fact]
@@ -88,19 +95,9 @@ namespace SelsaNix.Tests
         [Fact]
         public void StartMotorRefusesAStepModeWithOtherCharacters()
         {
-            StringWriter output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                control.StartMotor("1;x", 500, 2000);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+            string output = ConsoleOutput(() => control.StartMotor("1;x", 500, 2000));
 
-            Assert.Contains("Invalid step mode", output.ToString());
+            Assert.Contains("Invalid step mode", output);
             Assert.False(File.Exists(stateFile));
         }
 

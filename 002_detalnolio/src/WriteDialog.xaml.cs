@@ -800,13 +800,15 @@ namespace de.talnolio
         private void ExecuteWrite(Tag tag, bool writelock, string description)
         {
             UpdateStatusConsole(Properties.Resources.writeWindow_Writing);
+            // The DNA keys set by PrepareTagUfr belong to this write only.
+            bool changeDnaKeys = tagIsDna;
+            tagIsDna = false;
 
             // Payload is what the tag held when it was read; the prepared data lie elsewhere.
             oldPayload = tag.Payload;
             recordsAvailable = oldPayload != null && oldPayload.Length > 0;
             if (!overrideTags && recordsAvailable)
             {
-                tagIsDna = false;
                 LOG.Info(Properties.Resources.writeWindow_alreadyWrittenBefore);
                 UpdateStatusConsole(Properties.Resources.writeWindow_alreadyWrittenBefore);
                 return;
@@ -822,15 +824,13 @@ namespace de.talnolio
                 currentWriteSuccessfull = false;
             }
 
-            if (currentWriteSuccessfull && tagIsDna && !ufrUtil.ChangeDnaKeys(tag, currentMasterKey, newMasterKey, sdmMetaKey, sdmFileKey))
+            if (currentWriteSuccessfull && changeDnaKeys && !ufrUtil.ChangeDnaKeys(tag, currentMasterKey, newMasterKey, sdmMetaKey, sdmFileKey))
             {
-                tagIsDna = false;
                 currentWriteSuccessfull = false;
                 LOG.Error(Properties.Resources.write_Window_DnaErrorWhileWriting);
                 UpdateStatusConsole(Properties.Resources.write_Window_DnaErrorWhileWriting);
                 return;
             }
-            tagIsDna = false;
 
             if (!currentWriteSuccessfull)
             {
