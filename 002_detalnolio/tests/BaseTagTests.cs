@@ -1,5 +1,6 @@
 using de.talnolio.Model;
 using de.talnolio.VCardSDK;
+using NdefLibrary.Ndef;
 using Xunit;
 
 namespace de.talnolio.Tests
@@ -19,6 +20,8 @@ namespace de.talnolio.Tests
             Assert.Equal(12, new TextTag("Hallo").ContentByteSizeNDEF());
             Assert.Equal(16, new DNATag("https://www.example.org", null, null, null, null).ContentByteSizeNDEF());
             Assert.Equal(0, new URLTag().ContentByteSizeNDEF());
+            // Multi tags count type and payload characters of each filled slot only.
+            Assert.Equal(12, new MultiNdefTag { RecordType1 = "U", RecordPayload1 = "example.org", RecordType2 = "T" }.ContentByteSizeNDEF());
 
             Profile card = new Profile { Firstname = "Max", Lastname = "Mustermann" };
             int vcardText = VCardUtil.CreateVCard(card, true).Length;
@@ -58,6 +61,17 @@ namespace de.talnolio.Tests
             Assert.Equal(new byte[] { 0x1F, 0xA0, 0x0B }, tag.getBytes());
             // 3 + 9 ("image/png") + 3 bytes, not the 8 characters.
             Assert.Equal(15, tag.ContentByteSizeNDEF());
+        }
+
+        [Theory]
+        [InlineData("0x01", NdefRecord.TypeNameFormatType.NfcRtd)]
+        [InlineData("0x04", NdefRecord.TypeNameFormatType.ExternalRtd)]
+        [InlineData("0x06", NdefRecord.TypeNameFormatType.Unchanged)]
+        [InlineData(null, NdefRecord.TypeNameFormatType.Empty)]
+        [InlineData("0X01", NdefRecord.TypeNameFormatType.Unknown)]
+        public void NdefTypeNamesMapToTheirTypeNameFormat(string? name, NdefRecord.TypeNameFormatType expected)
+        {
+            Assert.Equal(expected, NdefTypeList.forName(name));
         }
     }
 }
