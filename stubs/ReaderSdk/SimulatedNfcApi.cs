@@ -93,7 +93,7 @@ namespace TALNOLIO_SDK_Common
                     try
                     {
                         tag.Payload = File.ReadAllBytes(file);
-                        tag.IsLocked = File.GetAttributes(file).HasFlag(FileAttributes.ReadOnly);
+                        tag.IsLocked = IsReadOnly(file);
                     }
                     catch (IOException)
                     {
@@ -123,7 +123,7 @@ namespace TALNOLIO_SDK_Common
             try
             {
                 byte[] data = tag.PreparedData();
-                if (data != null && tag.File != null && File.Exists(tag.File) && !File.GetAttributes(tag.File).HasFlag(FileAttributes.ReadOnly)
+                if (data != null && tag.File != null && File.Exists(tag.File) && !IsReadOnly(tag.File)
                     && data.Length <= tag.Tag_Type.UserDataSize)
                 {
                     File.WriteAllBytes(tag.File, data);
@@ -149,7 +149,15 @@ namespace TALNOLIO_SDK_Common
             return true;
         }
 
-        internal static string TagFolder(NfcDevice device)
+        /// <summary>
+        /// A read-only file is a locked tag.
+        /// </summary>
+        private static bool IsReadOnly(string file)
+        {
+            return File.GetAttributes(file).HasFlag(FileAttributes.ReadOnly);
+        }
+
+        private static string TagFolder(NfcDevice device)
         {
             string root = Environment.GetEnvironmentVariable("NFC_TAGS_DIR");
             return string.IsNullOrEmpty(root) ? null : Path.Combine(root, device.ReaderType().Shortname);
