@@ -107,15 +107,16 @@ namespace de.talnolio
 
                 this.MouseLeftButtonDown += Window_MouseDown;
 
-                saveFilePath = Properties.Settings.Default.projectPath;
+                string lastProjectPath = Properties.Settings.Default.projectPath;
                 // The last project is reopened only when no argument was passed and this is not
-                // the first start. A passed argument takes precedence.
-                if(saveFilePath != null && saveFilePath.Length > 0 && App.ProjArg == "" && !Properties.Settings.Default.firststart)
+                // the first start. A passed argument takes precedence. saveFilePath stays null
+                // until Load has read a project.
+                if(lastProjectPath != null && lastProjectPath.Length > 0 && App.ProjArg == "" && !Properties.Settings.Default.firststart)
                 {
                     LOG.Debug("Loading last open project");
                     try
                     {
-                        Load(saveFilePath);
+                        Load(lastProjectPath);
                     } catch (Exception e)
                     {
                         LOG.Warn("Could not load previous project.");
@@ -622,8 +623,7 @@ namespace de.talnolio
 
         /// <summary>
         /// loadProject returns null when the file cannot be read, and then only a message is shown.
-        /// This method does not set saveFilePath; callers that want Save to write to the loaded
-        /// file set it themselves.
+        /// A loaded project becomes saveFilePath, so Save writes to the loaded file.
         /// </summary>
         private async Task Load(string filepath)
         {
@@ -660,6 +660,7 @@ namespace de.talnolio
                 multiControl.InitializeGridAndList();
                 dnaControl.InitializeGridAndList();
                 UpdateHistory();
+                saveFilePath = filepath;
                 Properties.Settings.Default.projectPath = filepath;
                 Properties.Settings.Default.Save();
                 invalidateBindings();
@@ -752,7 +753,8 @@ namespace de.talnolio
         /// <summary>
         /// Listens on a named pipe for lines sent by another app instance. Each accepted client is
         /// read line by line until it disconnects; after that the method calls itself again, so a
-        /// later instance can connect. The lines are handled on a pool thread, not the UI thread.
+        /// later instance can connect. The pipe is read on a pool thread; each line is handled on
+        /// the UI thread through the window's dispatcher.
         /// </summary>
         private async void StartServerForArgReceiving()
         {
@@ -788,8 +790,11 @@ namespace de.talnolio
                     if(line!=null)
                     {
                         LOG.Debug("Process args from server");
-                        PreProcessArguments(line);
-                        ProcessArguments();
+                        Dispatcher.Invoke(() =>
+                        {
+                            PreProcessArguments(line);
+                            ProcessArguments();
+                        });
                     }
                 }
                 server.Close();
@@ -805,8 +810,8 @@ namespace de.talnolio
 
         /// <summary>
         /// Collects all tags of the link's category for the write dialog. The new tag was appended
-        /// last, so the loop leaves selectedTag on it. After the delay this may continue off the UI
-        /// thread, which is why the dialog is created and shown inside Dispatcher.Invoke.
+        /// last, so the loop leaves selectedTag on it. It is started on the UI thread and continues
+        /// there after the delay, so the ribbon and the history are updated after the dialog.
         /// </summary>
         private async Task ShowDelayedWriteWindow(URLHandlerParameter urlHandler)
         {
@@ -874,8 +879,8 @@ namespace de.talnolio
 
         /// <summary>
         /// Adds one tag built from the link to its category and queues the view switch on the
-        /// dispatcher. The tag is added through Dispatcher.Invoke because the list is bound to the
-        /// UI and this can run on the pipe thread. MIME tags are accepted only outside PUBLIC mode.
+        /// dispatcher. It runs on the UI thread, where Dispatcher.Invoke adds the tag at once. MIME
+        /// tags are accepted only outside PUBLIC mode.
         /// </summary>
         private async void ProcessURLHandler(URLHandlerParameter urlHandler)
         {
@@ -1348,14 +1353,15 @@ namespace de.talnolio
         }
 
         /// <summary>
-        /// Consults dataHasChanged and the change flags of the URL, text, MIME and vCard views. Yes
+        /// Consults dataHasChanged and the change flags of all seven tag views. Yes
         /// saves; if that save dialog is cancelled the window still closes. No closes without
         /// saving. Cancel keeps the window open.
         /// </summary>
         private void MainWindow_OnClosing(object sender, CancelEventArgs e)
         {
             if (dataHasChanged || urlControl.ViewModel.HasChanged || textControl.ViewModel.HasChanged ||
-                mimeControl.ViewModel.HasChanged || vCardControl.ViewModel.HasChanged)
+                mimeControl.ViewModel.HasChanged || vCardControl.ViewModel.HasChanged ||
+                binaryControl.ViewModel.HasChanged || multiControl.ViewModel.HasChanged || dnaControl.ViewModel.HasChanged)
             {
                 MessageBoxResult result = MessageBox.Show(Properties.Resources.mainWindow_confirmChanges, Properties.Resources.Warning, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
                 if (result == MessageBoxResult.Yes)

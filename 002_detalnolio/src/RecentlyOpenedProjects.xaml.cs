@@ -9,7 +9,7 @@ namespace de.talnolio
     public class RecentlyProject
     {
         public string name;
-        public string Path;
+        public string Path { get; }
         public RecentlyProject(string path, string name)
         {
             Path = path;
