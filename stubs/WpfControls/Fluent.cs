@@ -1,5 +1,6 @@
 // Stand-in for Fluent.Ribbon (XAML namespace urn:fluent-ribbon): the ribbon, its tabs, groups,
 // buttons, check boxes and application menu, as plain WPF controls.
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -11,7 +12,8 @@ namespace Fluent
     }
 
     /// <summary>
-    /// The tabs; the application menu stands in a menu bar on the first tab's header.
+    /// The tabs; the application menu stands in a menu bar on the first tab's header, and the
+    /// window opens on the tab after it, the first of the XAML's tabs.
     /// </summary>
     public class Ribbon : TabControl
     {
@@ -28,6 +30,15 @@ namespace Fluent
                 Items.Insert(0, new TabItem { Header = bar });
             }
         }
+
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            if (menu != null && Items.Count > 1)
+            {
+                SelectedIndex = 1;
+            }
+        }
     }
 
     /// <summary>
@@ -35,15 +46,14 @@ namespace Fluent
     /// </summary>
     public class ApplicationMenu : System.Windows.Controls.MenuItem
     {
-        private object rightPaneContent;
+        public object RightPaneContent { get; set; }
 
-        public object RightPaneContent
+        protected override void OnInitialized(EventArgs e)
         {
-            get { return rightPaneContent; }
-            set
+            base.OnInitialized(e);
+            if (RightPaneContent != null)
             {
-                rightPaneContent = value;
-                Items.Add(value);
+                Items.Add(RightPaneContent);
             }
         }
     }

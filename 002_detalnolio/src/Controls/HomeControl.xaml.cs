@@ -84,6 +84,10 @@ namespace de.talnolio.Controls
                                 preventDefault = true;
 
                     }
+                    else
+                    {
+                        hardwareControl.unselect();
+                    }
 
                     hardwarePanel.Children.Add(hardwareControl);
                 }
