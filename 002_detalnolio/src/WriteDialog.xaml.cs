@@ -31,8 +31,9 @@ namespace de.talnolio
         private static readonly NLog.Logger LOG = NLog.LogManager.GetCurrentClassLogger();
 
         /// <summary>
-        /// The same three motor settings are used for every start and restart: Start, duplicate UID
-        /// and a cancelled close. A resume therefore runs exactly like a first start.
+        /// The same three motor settings are used for every start and restart: Start, a good write
+        /// below the limit, duplicate UID and a cancelled close. A resume therefore runs exactly
+        /// like a first start.
         /// </summary>
         private static readonly string stepmode = "16";
         private static readonly int startspeed = 500000000;
@@ -824,7 +825,9 @@ namespace de.talnolio
                 currentWriteSuccessfull = false;
             }
 
-            if (currentWriteSuccessfull && changeDnaKeys && !ufrUtil.ChangeDnaKeys(tag, currentMasterKey, newMasterKey, sdmMetaKey, sdmFileKey))
+            // A blank current master key stands for the factory key, as in CreateDna.
+            string masterKey = string.IsNullOrEmpty(currentMasterKey) ? "00000000000000000000000000000000" : currentMasterKey;
+            if (currentWriteSuccessfull && changeDnaKeys && !ufrUtil.ChangeDnaKeys(tag, masterKey, newMasterKey, sdmMetaKey, sdmFileKey))
             {
                 currentWriteSuccessfull = false;
                 LOG.Error(Properties.Resources.write_Window_DnaErrorWhileWriting);
@@ -867,12 +870,20 @@ namespace de.talnolio
                 if (App.Mode == App.AppMode.INTERNAL_MACHINE)
                 {
                     successCounter++;
+                    // At the limit the run ends as Stop ends it; below it the motor brings the next
+                    // tag.
                     if (successCounter >= counterLimit)
                     {
                         control.StopMotor();
                         activeMotor = false;
                         StartButton.IsEnabled = true;
+                        codingCounter = 0;
+                        successCounter = 0;
                         UpdateStatusConsole(Properties.Resources.writeWindow_codingmachine_completed);
+                    }
+                    else
+                    {
+                        control.StartMotor(stepmode, startspeed, velocity);
                     }
                 }
 
