@@ -56,6 +56,19 @@ namespace de.talnolio.Tests
         }
 
         [Fact]
+        public void EmptyRowsAtTheEndAreLeftOutAndEmptyRowsBetweenKept()
+        {
+            string path = Xlsx.Write(new object[] { "URL Vorlage", "Bezeichnung" }, new object[] { "Kopfzeile 1" }, new object[] { "Kopfzeile 2" },
+                new object[] { "https://a.example", "A" }, new object[] { null, null }, new object[] { "https://b.example" },
+                new object[] { null, null }, new object[] { null });
+
+            List<DataRow> rows = ExcelHelper.getDataRows(path, 3);
+            Assert.Equal(3, rows.Count);
+            Assert.All(rows[1].ItemArray, cell => Assert.Equal(DBNull.Value, cell));
+            Assert.Equal("https://b.example", rows[2][0]);
+        }
+
+        [Fact]
         public void VCardRowBecomesProfileWithWorkNumbersMailAndAddress()
         {
             string path = Xlsx.Write(

@@ -9,7 +9,8 @@ namespace ExcelDataReader
     {
         /// <summary>
         /// One DataTable per sheet, named after the sheet, with the rows and cells as the reader
-        /// yields them; an empty cell is DBNull.
+        /// yields them; an empty cell is DBNull. Empty rows at the end of a sheet are left out, empty
+        /// rows between filled ones stay.
         /// </summary>
         public static DataSet AsDataSet(this IExcelDataReader reader)
         {
@@ -18,6 +19,7 @@ namespace ExcelDataReader
             do
             {
                 DataTable table = new DataTable(reader.Name);
+                int filledRows = 0;
                 while (reader.Read())
                 {
                     while (table.Columns.Count < reader.FieldCount)
@@ -30,6 +32,14 @@ namespace ExcelDataReader
                         values[i] = i < reader.FieldCount ? reader.GetValue(i) ?? DBNull.Value : DBNull.Value;
                     }
                     table.Rows.Add(values);
+                    if (Array.Exists(values, value => value != DBNull.Value))
+                    {
+                        filledRows = table.Rows.Count;
+                    }
+                }
+                while (table.Rows.Count > filledRows)
+                {
+                    table.Rows.RemoveAt(filledRows);
                 }
                 result.Tables.Add(table);
             }
