@@ -874,12 +874,7 @@ namespace de.talnolio
                     // tag.
                     if (successCounter >= counterLimit)
                     {
-                        control.StopMotor();
-                        activeMotor = false;
-                        StartButton.IsEnabled = true;
-                        codingCounter = 0;
-                        successCounter = 0;
-                        UpdateStatusConsole(Properties.Resources.writeWindow_codingmachine_completed);
+                        EndRun(Properties.Resources.writeWindow_codingmachine_completed);
                     }
                     else
                     {
@@ -1245,6 +1240,14 @@ namespace de.talnolio
         }
         private void Stop_Clicked(object sender, RoutedEventArgs e)
         {
+            EndRun(Properties.Resources.writeWindow_codingmachine_stopped);
+        }
+
+        /// <summary>
+        /// Ends a coding run, by Stop or at the limit, and shows the given status.
+        /// </summary>
+        private void EndRun(string status)
+        {
             control.StopMotor();
             // Clearing activeMotor makes the next Start run the full setup again. uid is not
             // cleared, so the same tag presented first after a restart is treated as a repeat.
@@ -1252,7 +1255,7 @@ namespace de.talnolio
             StartButton.IsEnabled = true;
             codingCounter = 0;
             successCounter = 0;
-            UpdateStatusConsole(Properties.Resources.writeWindow_codingmachine_stopped);
+            UpdateStatusConsole(status);
 
         }
 
