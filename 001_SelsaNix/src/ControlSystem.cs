@@ -42,6 +42,8 @@ namespace SelsaNix
             commandToSend.Append(_status);
             string structuredCommand = commandToSend.ToString();
 
+            // A check that reads no voltage reports 0 V, not the voltage of an earlier check.
+            _power = 0;
             ExecuteCommand(structuredCommand, true);
 
             return _power;
@@ -114,13 +116,14 @@ namespace SelsaNix
                     UseShellExecute = false,
                     CreateNoWindow = true
                 };
-                Process process = new Process
+                using Process process = new Process
                 {
                     StartInfo = startInfo
                 };
                 process.Start();
 
                 string outputs = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
 
                 if (checkPower)
                 {
@@ -137,7 +140,8 @@ namespace SelsaNix
                     
                 }
 
-                if (outputs.Contains("No device was found"))
+                // A failed command, such as a missing ticcmd, counts as no controller too.
+                if (outputs.Contains("No device was found") || process.ExitCode != 0)
                 {
                     Console.WriteLine("Device not found");
                     return false;
@@ -147,9 +151,9 @@ namespace SelsaNix
                     return true;
                 }
             }
-            catch
+            catch (Exception e)
             {
-                Console.WriteLine("Exception :(");
+                Console.WriteLine("Exception :( " + e.Message);
                 return false;
             }
         }

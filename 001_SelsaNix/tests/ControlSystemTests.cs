@@ -73,6 +73,20 @@ namespace SelsaNix.Tests
 
             Environment.SetEnvironmentVariable("TICCMD_NO_DEVICE", "1");
             Assert.False(control.CheckStatus());
+
+            // The command shell is there, the controller's utility is not.
+            string path = Environment.GetEnvironmentVariable("PATH");
+            string shellOnly = Directory.CreateTempSubdirectory().FullName;
+            File.Copy(Path.Combine(path.Split(Path.PathSeparator)[0], "cmd"), Path.Combine(shellOnly, "cmd"));
+            Environment.SetEnvironmentVariable("PATH", shellOnly + Path.PathSeparator + "/usr/bin" + Path.PathSeparator + "/bin");
+            try
+            {
+                Assert.False(control.CheckStatus());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
         }
 
         [Fact]

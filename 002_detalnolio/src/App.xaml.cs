@@ -95,8 +95,8 @@ namespace de.talnolio
                 {
                     ProjArg = protocolName;
                     // Assumes the scheme and one colon lead the argument: "nfc21tools:a=1&b=2"
-                    // loses 10+1 chars, leaving "a=1&b=2".
-                    string cleanedArg = arg.Remove(0, protocolName.Length+REMOVECOLON);
+                    // loses 10+1 chars, leaving "a=1&b=2". "nfc21tools" alone leaves "".
+                    string cleanedArg = arg.Remove(0, Math.Min(arg.Length, protocolName.Length+REMOVECOLON));
                     string[] paramArr = cleanedArg.Split("&");
                     // Parameters stays null unless a protocol argument arrives.
                     Parameters = new List<string>();

@@ -547,9 +547,10 @@ namespace de.talnolio
         /// <summary>
         /// A null path asks for a file name; cancelling restores the cursor and saves nothing. The
         /// stored path is written to the settings so the next start reopens this project. After
-        /// that, every change flag is cleared.
+        /// that, every change flag is cleared. A file that cannot be written is reported, keeps
+        /// the change flags and returns false.
         /// </summary>
-        private async Task Save()
+        private async Task<bool> Save()
         {
             // Dispatcher.Invoke runs the cursor change on the UI thread and waits for it,
             // whichever thread calls Save.
@@ -560,7 +561,7 @@ namespace de.talnolio
                 if (saveFilePath is null)
                 {
                     Application.Current.Dispatcher.Invoke(() => Mouse.OverrideCursor = null);
-                    return;
+                    return true;
                 }
             }
             if (saveFilePath.Equals(""))
@@ -578,7 +579,12 @@ namespace de.talnolio
             project.binaryTags = binaryControl.ViewModel.Tags.ToList();
             project.multiTags = multiControl.ViewModel.Tags.ToList();
             project.dnaTags = dnaControl.ViewModel.Tags.ToList();
-            ProjectSaverLoader.saveProject(saveFilePath, project);
+            if (!ProjectSaverLoader.saveProject(saveFilePath, project))
+            {
+                Application.Current.Dispatcher.Invoke(() => Mouse.OverrideCursor = null);
+                MessageBox.Show("Projektdatei " + saveFilePath + " konnte nicht gespeichert werden.", Properties.Resources.mainWindow_PathError, MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
             Properties.Settings.Default.projectPath = saveFilePath;
             Properties.Settings.Default.Save();
             dataHasChanged = false;
@@ -591,7 +597,7 @@ namespace de.talnolio
             dnaControl.ViewModel.HasChanged = false;
             Mouse.OverrideCursor = null;
             Application.Current.Dispatcher.Invoke(() => Mouse.OverrideCursor = null);
-
+            return true;
 
         }
 
@@ -615,8 +621,16 @@ namespace de.talnolio
                 project.binaryTags = binaryControl.ViewModel.Tags.ToList();
                 project.multiTags = multiControl.ViewModel.Tags.ToList();
                 project.dnaTags = dnaControl.ViewModel.Tags.ToList();
-                ProjectSaverLoader.saveProject(saveFilePath, project);
-                Load(path);
+                // A file that cannot be written is reported and not loaded, so the views keep
+                // their tags.
+                if (ProjectSaverLoader.saveProject(saveFilePath, project))
+                {
+                    Load(path);
+                }
+                else
+                {
+                    MessageBox.Show("Projektdatei " + saveFilePath + " konnte nicht gespeichert werden.", Properties.Resources.mainWindow_PathError, MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
             Application.Current.Dispatcher.Invoke(() => Mouse.OverrideCursor = null);
         }
@@ -698,9 +712,9 @@ namespace de.talnolio
             {
                 ProjArg = App.protocolName;
                 // Assumes the protocol name sits at the start of the line. The name and
-                // App.REMOVECOLON further characters are cut off. A line shorter than that makes
-                // Remove throw, and ProcessArguments is not reached.
-                string urlHandlerArgs = url.Remove(0, App.protocolName.Length + App.REMOVECOLON);
+                // App.REMOVECOLON further characters are cut off. A line no longer than that
+                // leaves no parameters.
+                string urlHandlerArgs = url.Remove(0, Math.Min(url.Length, App.protocolName.Length + App.REMOVECOLON));
                 // The line is split on '&' first and each part is decoded afterwards. An encoded
                 // "%26" therefore stays inside its own parameter. For example "a=1&b=x%20y" gives
                 // "a=1" and "b=x y"; UrlDecode also turns '+' into a space.
@@ -1354,8 +1368,8 @@ namespace de.talnolio
 
         /// <summary>
         /// Consults dataHasChanged and the change flags of all seven tag views. Yes
-        /// saves; if that save dialog is cancelled the window still closes. No closes without
-        /// saving. Cancel keeps the window open.
+        /// saves; if that save dialog is cancelled the window still closes, and if saving fails it
+        /// stays open. No closes without saving. Cancel keeps the window open.
         /// </summary>
         private void MainWindow_OnClosing(object sender, CancelEventArgs e)
         {
@@ -1366,7 +1380,16 @@ namespace de.talnolio
                 MessageBoxResult result = MessageBox.Show(Properties.Resources.mainWindow_confirmChanges, Properties.Resources.Warning, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
                 if (result == MessageBoxResult.Yes)
                 {
-                    Save();
+                    try
+                    {
+                        e.Cancel = !Save().GetAwaiter().GetResult();
+                    }
+                    catch (Exception ex)
+                    {
+                        LOG.Error(ex, "Could not save project on close");
+                        MessageBox.Show(ex.Message, Properties.Resources.mainWindow_PathError, MessageBoxButton.OK, MessageBoxImage.Error);
+                        e.Cancel = true;
+                    }
                 }
 
                 if (result == MessageBoxResult.Cancel)

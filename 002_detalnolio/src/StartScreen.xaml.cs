@@ -27,14 +27,16 @@ namespace de.talnolio
         {
             base.OnActivated(e);
             // The Windows Forms timer ticks on the UI thread, so Close runs there after two
-            // seconds.
+            // seconds. The handler is removed first, so each activation leaves just one.
             timer.Interval = 2000;
+            timer.Tick -= new EventHandler(timer_Tick);
             timer.Tick += new EventHandler(timer_Tick);
             timer.Start();
         }
 
         private void timer_Tick(object sender, EventArgs e)
         {
+            timer.Dispose();
             this.Close();
         }
     }

@@ -82,8 +82,7 @@ namespace de.talnolio
         private bool noMax = true;
         /// <summary>
         /// This matches any character other than a digit, '.' or '-'. A keystroke containing one is
-        /// rejected: "a" is blocked, while "5" and "-" pass. The field is read with Int32.Parse, so
-        /// it must still hold a whole number.
+        /// rejected: "a" is blocked, while "5" and "-" pass. The field is read through JumpCount.
         /// </summary>
         private readonly Regex numberRegex = new Regex("[^0-9.-]+");
         private string _tagWriteLog = string.Empty;
@@ -501,7 +500,7 @@ namespace de.talnolio
                 // Binary content is stored as a non-NDEF payload, with no NDEF record around it.
                 tagPcsc.NonNDEFDataPayload = mimedata;
 
-                ExecuteWrite(tag, writelock, "Binary" + mimedata?.ToString());
+                ExecuteWrite(tag, writelock, "Binary: " + ((BinaryTag)tagModelToWrite).content);
             }
 
             if (tagModelToWrite is MultiNdefTag)
@@ -864,7 +863,7 @@ namespace de.talnolio
 
             this.Dispatcher.Invoke(new Action(() =>
             {
-                UpdateCounter(currentCount, Int32.Parse(jumpTagsCountField.Text), totalCount);
+                UpdateCounter(currentCount, JumpCount(), totalCount);
                 parent.SaveWriteProgress();
 
                 if (App.Mode == App.AppMode.INTERNAL_MACHINE)
@@ -1040,24 +1039,33 @@ namespace de.talnolio
         /// The count goes up on every call, even while jump-to-next is off. So a count built up
         /// earlier can cause a jump on the very next call once the option is enabled. Example: with
         /// the field set to 3, the third call resets the count to 0 and moves to the next list
-        /// entry. The field is parsed on each call, so it must hold a whole number.
+        /// entry. The field is read on each call.
         /// </summary>
         private void HandleJump()
         {
             toWritebeforeJump += 1;
             if (jumpToNext)
             {
-                if (toWritebeforeJump >= Int32.Parse(jumpTagsCountField.Text))
+                if (toWritebeforeJump >= JumpCount())
                 {
                     toWritebeforeJump = 0;
                     currentCount = 1;
-                    UpdateCounter(currentCount, Int32.Parse(jumpTagsCountField.Text), totalCount);
+                    UpdateCounter(currentCount, JumpCount(), totalCount);
                     UpdatePositionConsole();
                     // On the last entry nextTag does nothing, but the count and the display have
                     // already been reset.
                     nextTag();
                 }
             }
+        }
+
+        /// <summary>
+        /// The number in the jump field. A field that holds no whole number, such as an empty one
+        /// or "-", counts as 1, the field's start value.
+        /// </summary>
+        private int JumpCount()
+        {
+            return Int32.TryParse(jumpTagsCountField.Text, out int count) ? count : 1;
         }
 
         private void CloseButtonOnClick(object sender, RoutedEventArgs e)
@@ -1074,7 +1082,7 @@ namespace de.talnolio
             {
                 // The motor is stopped before asking, so the machine stands still while the user
                 // decides. Answering No cancels the close and restarts it, with activeMotor still
-                // true.
+                // true, unless the run was paused (Start is enabled only then).
                 control.StopMotor();
                 if (activeMotor)
                 {
@@ -1082,7 +1090,10 @@ namespace de.talnolio
                     if (dia == System.Windows.Forms.DialogResult.No)
                     {
                         e.Cancel = true;
-                        control.StartMotor(stepmode, startspeed, velocity);
+                        if (!StartButton.IsEnabled)
+                        {
+                            control.StartMotor(stepmode, startspeed, velocity);
+                        }
                         return;
                     }
                 }
@@ -1197,7 +1208,7 @@ namespace de.talnolio
             }
 
 
-            this.Dispatcher.Invoke(new Action(() => UpdateCounter(currentCount, Int32.Parse(jumpTagsCountField.Text), totalCount)));
+            this.Dispatcher.Invoke(new Action(() => UpdateCounter(currentCount, JumpCount(), totalCount)));
         }
 
         private void Start_Clicked(object sender, RoutedEventArgs e)
@@ -1209,10 +1220,10 @@ namespace de.talnolio
                 try
                 {
                     currentCount = 0;
-                    UpdateCounter(currentCount, Int32.Parse(jumpTagsCountField.Text), totalCount);
+                    UpdateCounter(currentCount, JumpCount(), totalCount);
 
                     // The field's Value is null when it is empty, so .Value throws here. The catch
-                    // then marks the field red and reports the missing limit.
+                    // then marks the field red, reports the missing limit and leaves the motor off.
                     counterLimit = myUpDownControl.Value.Value;
                     UpdateWriteLog(string.Empty, true);
                     // Monitoring begins here rather than in the constructor in machine mode, so no
@@ -1223,6 +1234,7 @@ namespace de.talnolio
                 { 
                     myUpDownControl.BorderBrush = System.Windows.Media.Brushes.Red; 
                     UpdateStatusConsole(Properties.Resources.writeWindow_codingmachine_missingLimit); 
+                    return;
                 }
             }
             StartButton.IsEnabled = false;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using de.talnolio.Services;
 using de.talnolio.VCardSDK;
@@ -43,6 +44,21 @@ namespace de.talnolio.Tests
             List<DataRow> rows = ExcelHelper.getDataRows(path, startRow);
             Assert.Single(rows);
             Assert.Equal(new object[] { "Daten 1", "Daten 2" }, rows[0].ItemArray);
+        }
+
+        [Fact]
+        public void AnUpperCaseExtensionIsReadAndAnyOtherFileOrFirstCellIsUnknown()
+        {
+            string upper = Path.ChangeExtension(Sheet("URL Vorlage", "Bezeichnung", 3, "https://a.example", "A"), ".XLSX");
+            File.Move(Path.ChangeExtension(upper, ".xlsx"), upper);
+            Assert.Equal(Excel_type.URL_EXCEL, ExcelHelper.getExcelType(upper, 0));
+            Assert.Single(ExcelHelper.getDataRows(upper, 3));
+
+            string csv = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(csv, "URL;Bezeichnung");
+            Assert.Equal(Excel_type.UNKNOWN, ExcelHelper.getExcelType(csv, 0));
+
+            Assert.Equal(Excel_type.UNKNOWN, ExcelHelper.getExcelType(Xlsx.Write(new object[] { 2026, "URL" }), 0));
         }
 
         [Fact]

@@ -39,6 +39,19 @@ namespace de.talnolio.Tests
         }
 
         [Fact]
+        public void APhoneOrAddressWithoutPrivacyTypeHasNoEmptyParameter()
+        {
+            Profile card = new Profile { Firstname = "Max", Lastname = "Mustermann" };
+            card.NumberItems.Add(new NumberItem(PrivacyType.NONE, NumberType.CELL, "0170 123456"));
+            card.AddressItems.Add(new AddressItem { Street = "Hauptstr. 1", Zip = "12345", City = "Berlin", Country = "DE", Privacy = PrivacyType.NONE });
+
+            string vcard = VCardUtil.CreateVCard(card, false);
+
+            Assert.Contains(Lines("TEL;type=CELL:0170123456"), vcard);
+            Assert.Contains(Lines("ADR:;;Hauptstr. 1;Berlin;;12345;DE", "LABEL:Hauptstr. 1 12345, Berlin DE"), vcard);
+        }
+
+        [Fact]
         public void FullVCardAddsNameLabelAndTimezone()
         {
             string vcard = VCardUtil.CreateVCard(Card(), false);

@@ -29,7 +29,7 @@ namespace de.talnolio.Controls
 
         /// <summary>
         /// Each SDK is loaded in its own try block. If one SDK fails, its list stays empty and the
-        /// other SDK's readers are still listed. The outer catch logs without the exception.
+        /// other SDK's readers are still listed. The outer catch logs the exception.
         /// </summary>
         public HomeControl()
         {
@@ -92,9 +92,9 @@ namespace de.talnolio.Controls
                     hardwarePanel.Children.Add(hardwareControl);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                LOG.Error("Error init hardware");
+                LOG.Error(e, "Error init hardware");
             }
         }
 

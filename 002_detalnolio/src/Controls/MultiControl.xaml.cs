@@ -77,8 +77,7 @@ namespace de.talnolio.Controls
         }
 
         /// <summary>
-        /// Writes back only records 1 and 2, assigning them even when null, which clears them.
-        /// Records 3 to 5 keep their previous values whatever the dialog holds.
+        /// Writes back all five records, assigning them even when null, which clears them.
         /// </summary>
         public void EditTag()
         {
@@ -93,6 +92,15 @@ namespace de.talnolio.Controls
                     ViewModel.SelectedTag.RecordType2 = createViewModel.RecordTypeText2;
                     ViewModel.SelectedTag.NdefType2 = createViewModel.NdefTypeText2;
                     ViewModel.SelectedTag.RecordPayload2 = createViewModel.RecordPayloadText2;
+                    ViewModel.SelectedTag.RecordType3 = createViewModel.RecordTypeText3;
+                    ViewModel.SelectedTag.NdefType3 = createViewModel.NdefTypeText3;
+                    ViewModel.SelectedTag.RecordPayload3 = createViewModel.RecordPayloadText3;
+                    ViewModel.SelectedTag.RecordType4 = createViewModel.RecordTypeText4;
+                    ViewModel.SelectedTag.NdefType4 = createViewModel.NdefTypeText4;
+                    ViewModel.SelectedTag.RecordPayload4 = createViewModel.RecordPayloadText4;
+                    ViewModel.SelectedTag.RecordType5 = createViewModel.RecordTypeText5;
+                    ViewModel.SelectedTag.NdefType5 = createViewModel.NdefTypeText5;
+                    ViewModel.SelectedTag.RecordPayload5 = createViewModel.RecordPayloadText5;
 
                     ViewModel.SortList();
                     ViewModel.TagDataGrid.ItemsSource = ViewModel.Tags;

@@ -96,12 +96,12 @@ namespace de.talnolio.Controls
         }
 
         /// <summary>
-        /// Inserts the same instance again directly before itself. Both rows then share one object,
-        /// so editing one row changes both.
+        /// Inserts a copy of the selected tag directly before it. The copy is an object of its own,
+        /// so editing or removing one row leaves the other as it is.
         /// </summary>
         public void CopyTag()
         {
-            Tags.Insert(Tags.IndexOf(SelectedTag), SelectedTag);
+            Tags.Insert(Tags.IndexOf(SelectedTag), (T)SelectedTag.Copy());
             TagDataGrid.ItemsSource = Tags;
             TagDataGrid.UnselectAllCells();
             SelectTag(SelectedTag);
@@ -111,7 +111,9 @@ namespace de.talnolio.Controls
 
         /// <summary>
         /// A tag not in Tags is ignored, and no event is raised. UpdateLayout runs after
-        /// ResetBindings so the grid items reflect the reset list before they are read by index.
+        /// ResetBindings so the grid items reflect the reset list before they are read by index,
+        /// and again after ScrollIntoView so the row scrolled to has its container. A grid that is
+        /// not shown has no rows, and then no row takes the focus.
         /// </summary>
         public void SelectTag(T tag)
         {
@@ -123,8 +125,9 @@ namespace de.talnolio.Controls
                 TagDataGrid.UpdateLayout();
                 TagDataGrid.SelectedItem = TagDataGrid.Items[index];
                 TagDataGrid.ScrollIntoView(TagDataGrid.Items[index]);
+                TagDataGrid.UpdateLayout();
                 var dataGridRow = (DataGridRow) TagDataGrid.ItemContainerGenerator.ContainerFromIndex(index);
-                dataGridRow.Focus();
+                dataGridRow?.Focus();
                 TagSelectedEvent.Invoke(this, tag);
             }
         }

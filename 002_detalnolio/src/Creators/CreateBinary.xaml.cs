@@ -48,12 +48,14 @@ namespace de.talnolio.Creators
 
             this.label = tag.label;
             this.labelTextBox.Text = tag.label;
+            this.createdBefore = true;
         }
 
         /// <summary>
         /// Only readers whose name equals the activeReader setting are monitored. If none matches,
         /// monitoring never starts and no handler is attached. With duplicate names all matches are
-        /// monitored and the last becomes device.
+        /// monitored and the last becomes device. Closing the window, by OK, Cancel or otherwise,
+        /// detaches the handler and stops the monitoring.
         /// </summary>
         void init()
         {
@@ -78,6 +80,11 @@ namespace de.talnolio.Creators
             {
                 sdk.StartMonitoring(readersToUse);
                 sdk.OnTagRead += OnTagReadHandler;
+                Closed += (sender, e) =>
+                {
+                    sdk.OnTagRead -= OnTagReadHandler;
+                    sdk.StopMonitoring(readersToUse);
+                };
             }
         }
 
@@ -131,7 +138,7 @@ namespace de.talnolio.Creators
         }
 
         /// <summary>
-        /// createdBefore is never assigned, so this always returns true.
+        /// createdBefore is set only by the edit constructor, so this is true for new entries only.
         /// </summary>
         public bool hasToUpdateTime()
         {

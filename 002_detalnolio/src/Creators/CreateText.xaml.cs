@@ -30,6 +30,7 @@ namespace de.talnolio.Creators
             this.textTextBox.Text = this.text;
             this.textTextBox.CaretIndex = this.textTextBox.Text.Length;
             this.textTextBox.Focus();
+            this.createdBefore = true;
         }
 
         private void init()

@@ -21,7 +21,7 @@ namespace de.talnolio.Creators
         DynamicFormElementCreator PhoneCreator;
         DynamicFormElementCreator WebsiteCreator;
         /// <summary>
-        /// Never assigned after this initializer, so it is always false.
+        /// Set only by the edit constructor, so hasToUpdateTime is true for new cards only.
         /// </summary>
         private readonly bool CreatedBefore = false;
 
@@ -51,6 +51,7 @@ namespace de.talnolio.Creators
         {
             LOG.Trace("Edit VCARD");
             init(tag);
+            CreatedBefore = true;
         }
 
         private void init(VCardTag tag)
@@ -64,6 +65,7 @@ namespace de.talnolio.Creators
             catch (Exception e)
             {
                 LOG.Error(e);
+                throw;
             }
 
             // Makes the dialog an owned window of the main window, so it stays above it.
@@ -306,7 +308,7 @@ namespace de.talnolio.Creators
         }
 
         /// <summary>
-        /// Returns true on every call, because CreatedBefore is always false.
+        /// True for a new card, false when an existing one is edited.
         /// </summary>
         public bool hasToUpdateTime()
         {

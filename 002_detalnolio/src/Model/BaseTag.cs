@@ -160,6 +160,15 @@ namespace de.talnolio.Model
             return result;
         }
 
+        /// <summary>
+        /// A copy with the same values. Editing a tag gives its fields new values and changes no
+        /// object they refer to, so the copy and the original change apart.
+        /// </summary>
+        public BaseTag Copy()
+        {
+            return (BaseTag)MemberwiseClone();
+        }
+
         public DateTime GetSortableWrittenTime()
         {
             // Never-written tags take the current time, so they sort as the most recent.

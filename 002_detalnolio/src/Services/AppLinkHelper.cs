@@ -21,11 +21,13 @@ namespace de.talnolio.Services
                 RegistryKey key = Registry.ClassesRoot.CreateSubKey(protocolName);
                 if (key == null) throw new Exception("error on creating command key");
                 key.SetValue("URL Protocol", string.Empty);
-                Registry.ClassesRoot.CreateSubKey(protocolName + @"\Shell");
-                Registry.ClassesRoot.CreateSubKey(protocolName + @"\Shell\open");
+                key.Close();
+                Registry.ClassesRoot.CreateSubKey(protocolName + @"\Shell")?.Close();
+                Registry.ClassesRoot.CreateSubKey(protocolName + @"\Shell\open")?.Close();
                 key = Registry.ClassesRoot.CreateSubKey(protocolName + @"\Shell\open\command");
                 // The quoted path allows spaces. %1 passes the invoked URL as the first argument.
                 key.SetValue(null, "\"" + applicationPath + "\" %1");
+                key.Close();
             }
             catch (Exception)
             {

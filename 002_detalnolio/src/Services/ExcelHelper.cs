@@ -12,23 +12,28 @@ namespace de.talnolio.Services
     {
         /// <summary>
         /// Reads only the first sheet. startIndex skips the leading rows. FileShare.ReadWrite lets
-        /// the file be read while Excel has it open.
+        /// the file be read while Excel has it open. A file that ends in neither .xls nor .xlsx, in
+        /// any case, gives no rows.
         /// </summary>
         public static List<DataRow> getDataRows(string path, int startIndex)
         {
             List<DataRow> erg = new List<DataRow>();
-            FileStream stream = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream stream = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             // ExcelDataReader needs the legacy code pages on .NET Core to decode .xls files.
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
             IExcelDataReader excelReader = null;
-            if (path.EndsWith(".xls"))
+            if (path.EndsWith(".xls", StringComparison.OrdinalIgnoreCase))
             {
                 excelReader = ExcelReaderFactory.CreateBinaryReader(stream);
             }
-            if (path.EndsWith(".xlsx"))
+            if (path.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase))
             {
                 excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
+            }
+            if (excelReader == null)
+            {
+                return erg;
             }
 
             // The result of each spreadsheet is in result.Tables
@@ -47,10 +52,15 @@ namespace de.talnolio.Services
 
         /// <summary>
         /// Only the first cell of row reihe decides the type, plus the second cell for DNA sheets.
+        /// A sheet without that row, or a first cell that is no text, is UNKNOWN.
         /// </summary>
         public static Excel_type getExcelType(string path, int reihe)
         {
             List<DataRow> data = getDataRows(path, reihe);
+            if (data.Count == 0 || !(data[0].ItemArray[0] is string))
+            {
+                return Excel_type.UNKNOWN;
+            }
             if (data[0].ItemArray[0] != DBNull.Value && ((string)data[0].ItemArray[0]).Contains("VCard"))
             {
                 return Excel_type.VCARD_EXCEL;
@@ -58,7 +68,7 @@ namespace de.talnolio.Services
 
             // Must come before the plain URL check, since a DNA sheet also has "URL" in its first
             // cell.
-            if (data[0].ItemArray[0] != DBNull.Value && data[0].ItemArray[1] != DBNull.Value && ((string)data[0].ItemArray[0]).Contains("URL") && ((string)data[0].ItemArray[1]).ToString().Contains("Master"))
+            if (data[0].ItemArray[0] != DBNull.Value && data[0].ItemArray[1] != DBNull.Value && ((string)data[0].ItemArray[0]).Contains("URL") && data[0].ItemArray[1].ToString().Contains("Master"))
             {
                 return Excel_type.DNA_EXCEL;
             }

@@ -73,6 +73,12 @@ namespace de.talnolio.VCardSDK
                     prefix = PrivacyQualifier.Replace("%privacy%", number.Privacy.ToString());
                 }
 
+                // Without a privacy type the qualifier goes with its semicolon: "TEL;type=CELL:0170".
+                if (prefix.Equals(""))
+                {
+                    contactinfo = contactinfo.Replace("%privacyQ%;", "");
+                }
+
                 contactinfo = contactinfo.Replace("%privacyQ%", prefix);
                 contactinfo = contactinfo.Replace("%numberType%", number.Type.ToString());
                 contactinfo = contactinfo.Replace("%number%", number.NumberPlain());
@@ -136,16 +142,18 @@ namespace de.talnolio.VCardSDK
                 {
                     prefix = PrivacyQualifier.Replace("%privacy%", address.Privacy.ToString());
                 }
+                // Without a privacy type the qualifier goes with its semicolon: "ADR:;;Hauptstr. 1;...".
+                string privacyQ = prefix.Equals("") ? ";%privacyQ%" : "%privacyQ%";
                 // A null address field becomes an empty component, because Replace with null
                 // removes the placeholder. Example: "ADR;type=WORK:;;Hauptstr.
                 // 1;Berlin;;12345;DE".
-                string addressinfo = AddressItem.Replace("%privacyQ%", prefix).Replace("%street%", address.Street).Replace("%city%", address.City).Replace("%zip%", address.Zip).Replace("%country%", address.Country);
+                string addressinfo = AddressItem.Replace(privacyQ, prefix).Replace("%street%", address.Street).Replace("%city%", address.City).Replace("%zip%", address.Zip).Replace("%country%", address.Country);
                 result.Append(addressinfo).Append(Linebreak);
 
                 // LABEL repeats the address as one readable string.
                 if (!compact)
                 {
-                    string addressinfoLabel = AddressItemLabel.Replace("%privacyQ%", prefix).Replace("%street%", address.Street).Replace("%zip%", address.Zip).Replace("%city%", address.City).Replace("%country%", address.Country);
+                    string addressinfoLabel = AddressItemLabel.Replace(privacyQ, prefix).Replace("%street%", address.Street).Replace("%zip%", address.Zip).Replace("%city%", address.City).Replace("%country%", address.Country);
                     result.Append(addressinfoLabel).Append(Linebreak);
                 }
 
@@ -231,7 +239,7 @@ namespace de.talnolio.VCardSDK
             StringBuilder result = new StringBuilder();
             result.Append(Header).Append(Linebreak);
             result.Append(VersionIOS).Append(Linebreak);
-            if (!compact) result.Append(Rev.Replace("%date%", default(DateTime).ToString("yyyymmddhhmmss"))).Append(Linebreak);
+            if (!compact) result.Append(Rev.Replace("%date%", DateTime.Now.ToString("yyyyMMddHHmmss"))).Append(Linebreak);
             return result.ToString();
         }
 

@@ -15,8 +15,8 @@ namespace de.talnolio.vcard
         public NameControl()
         {
             LOG.Trace("Init NameControl");
-            // A failure while loading the XAML is logged, not thrown, so construction still
-            // succeeds. The named text boxes may then be null.
+            // A failure while loading the XAML is logged and thrown on, so no control is made
+            // without its text boxes.
             try
             {
                 InitializeComponent();
@@ -24,6 +24,7 @@ namespace de.talnolio.vcard
             catch (Exception err)
             {
                 LOG.Error(err);
+                throw;
             }
         }
 
