@@ -74,12 +74,8 @@ namespace de.talnolio.VCardSDK
                 }
 
                 // Without a privacy type the qualifier goes with its semicolon: "TEL;type=CELL:0170".
-                if (prefix.Equals(""))
-                {
-                    contactinfo = contactinfo.Replace("%privacyQ%;", "");
-                }
-
-                contactinfo = contactinfo.Replace("%privacyQ%", prefix);
+                string privacyQ = prefix.Equals("") ? "%privacyQ%;" : "%privacyQ%";
+                contactinfo = contactinfo.Replace(privacyQ, prefix);
                 contactinfo = contactinfo.Replace("%numberType%", number.Type.ToString());
                 contactinfo = contactinfo.Replace("%number%", number.NumberPlain());
                 result.Append(contactinfo).Append(Linebreak);
