@@ -17,7 +17,6 @@ using System.Windows.Input;
 using de.talnolio.Controls;
 using de.talnolio.Model;
 using de.talnolio.Services;
-using de.talnolio.services;
 using Application = System.Windows.Application;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using MenuItem = Fluent.MenuItem;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using de.talnolio.Model;
-using de.talnolio.services;
+using de.talnolio.Services;
 using de.talnolio.VCardSDK;
 using Xunit;
 

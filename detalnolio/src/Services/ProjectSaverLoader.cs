@@ -5,7 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Xml.Serialization;
 
-namespace de.talnolio.services
+namespace de.talnolio.Services
 {
     [Obfuscation(Exclude = false, Feature = "constants")]
     class ProjectSaverLoader

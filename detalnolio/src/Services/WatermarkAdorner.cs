@@ -6,7 +6,7 @@ using System.Windows.Media;
 using Binding = System.Windows.Data.Binding;
 using ComboBox = System.Windows.Controls.ComboBox;
 
-namespace de.talnolio.services
+namespace de.talnolio.Services
 {
     /// <summary>
     /// Draws a semi-transparent hint over a control. The adorned element must be a Control, because

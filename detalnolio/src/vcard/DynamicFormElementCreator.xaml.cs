@@ -5,7 +5,7 @@ using NLog;
 namespace de.talnolio.vcard
 {
     /// <summary>
-    ///     Interaktionslogik für VCardControlCreator.xaml
+    ///     Interaktionslogik für DynamicFormElementCreator.xaml
     /// </summary>
     public partial class DynamicFormElementCreator : UserControl
     {
