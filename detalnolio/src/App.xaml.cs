@@ -25,7 +25,7 @@ namespace de.talnolio
         
         public static readonly string protocolName = "nfc21tools";
         public static readonly int REMOVECOLON = 1;
-        public static readonly string MUXEX_NAME = "nfc21tool-mutex";
+        public static readonly string MUTEX_NAME = "nfc21tool-mutex";
         public static readonly string PIPE_NAME = "nfc21tool-args-pipe";
         public static readonly string PROJECT_FN = "nfcproj";
         public static List<NfcDevice> allDevices = new List<NfcDevice>();
@@ -44,7 +44,7 @@ namespace de.talnolio
 
             // A second start hands its arguments to the running instance's pipe, one per line, and
             // ends without a window. The first instance holds the mutex while it runs.
-            instanceMutex = new Mutex(true, MUXEX_NAME, out bool firstInstance);
+            instanceMutex = new Mutex(true, MUTEX_NAME, out bool firstInstance);
             if (!firstInstance)
             {
                 using (NamedPipeClientStream client = new NamedPipeClientStream(".", PIPE_NAME, PipeDirection.InOut, PipeOptions.CurrentUserOnly))

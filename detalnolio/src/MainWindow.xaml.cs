@@ -1094,7 +1094,7 @@ namespace de.talnolio
             }
         }
 
-        #region DAA
+        #region Tag actions
 
         /// <summary>
         /// The active control decides which row is removed. selectedTag only has to be set.
@@ -1260,7 +1260,7 @@ namespace de.talnolio
 
         #endregion
 
-        #region PAA
+        #region Project actions
         /// <summary>
         /// The stored project path is cleared in memory but not saved here. saveFilePath is null,
         /// so the next Save asks for a file name.

@@ -149,7 +149,7 @@ namespace de.talnolio
 
                 // Set by any failed hardware check. Start, Pause and Stop start disabled in XAML
                 // and are enabled only when all three checks pass.
-                bool no_settings = false;
+                bool hardwareCheckFailed = false;
 
                 myUpDownControl.ValueChanged += ArgumentChanged;
 
@@ -166,7 +166,7 @@ namespace de.talnolio
                 {
                     NoTicIcon.Visibility = Visibility.Visible;
                     LOG.Error("Tic-Control-Center not installed");
-                    no_settings = true;
+                    hardwareCheckFailed = true;
                 }
                 else
                 {
@@ -185,7 +185,7 @@ namespace de.talnolio
                 {
                     NoReaderIcon.Visibility = Visibility.Visible;
                     LOG.Error("No device was found - no Nfc-Reader available");
-                    no_settings = true;
+                    hardwareCheckFailed = true;
                 }
                 else
                 {
@@ -206,7 +206,7 @@ namespace de.talnolio
                     NoPowerIcon.Visibility = Visibility.Visible;
                     PowerLabel.Content = "Strom: " + voltage + "V (zu niedrig)";
                     LOG.Error("There is no power or the available volts are too low");
-                    no_settings = true;
+                    hardwareCheckFailed = true;
                 }
                 else
                 {
@@ -215,7 +215,7 @@ namespace de.talnolio
                     LOG.Info("Sufficient power exists");
                 }
 
-                if (no_settings == false)
+                if (hardwareCheckFailed == false)
                 {
                     StartButton.IsEnabled = true;
                     PauseButton.IsEnabled = true;

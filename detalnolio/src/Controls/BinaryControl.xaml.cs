@@ -23,7 +23,7 @@ namespace de.talnolio.Controls
         {
             InitializeComponent();
             this.ViewModel = new TagListViewModel<BinaryTag>();
-            this.ViewModel.TagDataGrid = TextTagDataGrid;
+            this.ViewModel.TagDataGrid = BinaryTagDataGrid;
             InitializeGridAndList();
         }
 
@@ -34,17 +34,17 @@ namespace de.talnolio.Controls
             // decided only by GetText returning non-null.
             if (createBinary.ShowDialog() == false)
             {
-                String tag = createBinary.GetText();
-                if (tag != null)
+                String content = createBinary.GetText();
+                if (content != null)
                 {
-                    BinaryTag ttag = new BinaryTag(tag);
-                    ttag.label = createBinary.getLabel();
-                    ViewModel.Tags.Add(ttag);
+                    BinaryTag tag = new BinaryTag(content);
+                    tag.label = createBinary.getLabel();
+                    ViewModel.Tags.Add(tag);
                     // Sort before rebinding and selecting, so the selection lands on the new tag
                     // at its sorted position.
                     ViewModel.SortList();
                     ViewModel.TagDataGrid.ItemsSource = ViewModel.Tags;
-                    ViewModel.SelectTag(ttag);
+                    ViewModel.SelectTag(tag);
                     ViewModel.HasChanged = true;
                 }
             }
@@ -57,12 +57,12 @@ namespace de.talnolio.Controls
                 CreateBinary createBinary = new CreateBinary(ViewModel.SelectedTag);
                 if (createBinary.ShowDialog() == false)
                 {
-                    String tag = createBinary.GetText();
-                    if (tag != null)
+                    String content = createBinary.GetText();
+                    if (content != null)
                     {
                         // The selected tag is changed in place and then written back at its own
                         // index, so the list refers to the same object.
-                        ViewModel.SelectedTag.content = tag;
+                        ViewModel.SelectedTag.content = content;
                         ViewModel.SelectedTag.label = createBinary.getLabel();
                         ViewModel.Tags[ViewModel.Tags.IndexOf(ViewModel.SelectedTag)] = ViewModel.SelectedTag;
                         ViewModel.TagDataGrid.ItemsSource = ViewModel.Tags;
@@ -88,7 +88,7 @@ namespace de.talnolio.Controls
         /// EditTag checks the selection again, so a double-click with nothing selected does
         /// nothing.
         /// </summary>
-        private void TextDataGrid_OnMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void BinaryDataGrid_OnMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             if (ViewModel.SelectedTag != null)
             {
@@ -113,7 +113,7 @@ namespace de.talnolio.Controls
 
         public void ClearSelection()
         {
-            this.TextTagDataGrid.UnselectAll();
+            this.BinaryTagDataGrid.UnselectAll();
         }
 
         

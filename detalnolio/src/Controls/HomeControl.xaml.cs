@@ -128,7 +128,7 @@ namespace de.talnolio.Controls
         /// </summary>
         private void OnTagSelected(object sender, SelectionChangedEventArgs args)
         {
-            var index = TextDataGrid.SelectedIndex;
+            var index = HistoryDataGrid.SelectedIndex;
             if (index < 0) return;
             var tag = tags.ElementAt(index);
 
@@ -154,7 +154,7 @@ namespace de.talnolio.Controls
             newSortedList.Sort((y, x) => DateTime.Compare(x.GetSortableWrittenTime(), y.GetSortableWrittenTime()));
             newSortedList.RemoveAll((item) => item.timesWritten ==0);
             tags = new BindingList<Model.BaseTag>(newSortedList);
-            TextDataGrid.ItemsSource = tags;
+            HistoryDataGrid.ItemsSource = tags;
         }
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace de.talnolio.Controls
         /// </summary>
         protected override void OnVisualParentChanged(DependencyObject oldParent)
         {
-            TextDataGrid.UnselectAllCells();
+            HistoryDataGrid.UnselectAllCells();
             base.OnVisualParentChanged(oldParent);
         }
 
@@ -174,8 +174,8 @@ namespace de.talnolio.Controls
         public void InitializeList()
         {
             tags.ListChanged += OnListChanged;
-            TextDataGrid.SelectionChanged += OnTagSelected;
-            TextDataGrid.ItemsSource = tags;
+            HistoryDataGrid.SelectionChanged += OnTagSelected;
+            HistoryDataGrid.ItemsSource = tags;
         }
 
         private static readonly NLog.Logger LOG = NLog.LogManager.GetCurrentClassLogger();

@@ -34,18 +34,18 @@ namespace de.talnolio.Controls
         /// </summary>
         public void CreateTag()
         {
-            var createViewModel = new CreateMimeType();
-            if (createViewModel.ShowDialog() == false)
+            var createMimeType = new CreateMimeType();
+            if (createMimeType.ShowDialog() == false)
             {
-                var content = createViewModel.GetContent();
+                var content = createMimeType.GetContent();
                 if (content != null)
                 {
-                    var mimeType = createViewModel.GetMimeType();
+                    var mimeType = createMimeType.GetMimeType();
 
                     var tag = new MimeTypeTag();
                     tag.Content = content;
                     tag.MimeType = mimeType;
-                    tag.isByte = createViewModel.GetIsByte();
+                    tag.isByte = createMimeType.GetIsByte();
 
                     ViewModel.Tags.Add(tag);
                     ViewModel.SortList();
@@ -64,12 +64,12 @@ namespace de.talnolio.Controls
         {
             if (ViewModel.SelectedTag != null)
             {
-                var createViewModel = new CreateMimeType(ViewModel.SelectedTag);
-                if (createViewModel.ShowDialog() == false)
+                var createMimeType = new CreateMimeType(ViewModel.SelectedTag);
+                if (createMimeType.ShowDialog() == false)
                 {
-                    ViewModel.SelectedTag.Content = createViewModel.GetContent();
-                    ViewModel.SelectedTag.MimeType = createViewModel.GetMimeType();
-                    ViewModel.SelectedTag.isByte = createViewModel.GetIsByte();
+                    ViewModel.SelectedTag.Content = createMimeType.GetContent();
+                    ViewModel.SelectedTag.MimeType = createMimeType.GetMimeType();
+                    ViewModel.SelectedTag.isByte = createMimeType.GetIsByte();
 
                     ViewModel.SortList();
                     ViewModel.TagDataGrid.ItemsSource = ViewModel.Tags;

@@ -18,8 +18,7 @@ namespace de.talnolio.Controls
             InitializeComponent();
 
             ViewModel = new TagListViewModel<MultiNdefTag>();
-            // The grid in this control's XAML is also named MimeTypeDataGrid.
-            ViewModel.TagDataGrid = MimeTypeDataGrid;
+            ViewModel.TagDataGrid = MultiTagDataGrid;
             InitializeGridAndList();
         }
 
@@ -32,39 +31,39 @@ namespace de.talnolio.Controls
         /// </summary>
         public void CreateTag()
         {
-            var createViewModel = new CreateMulti();
-            if (createViewModel.ShowDialog() == false)
+            var createMulti = new CreateMulti();
+            if (createMulti.ShowDialog() == false)
             {
-                var recordPayload = createViewModel.RecordPayloadText1;
+                var recordPayload = createMulti.RecordPayloadText1;
                 if (recordPayload != null)
                 {
                     var tag = new MultiNdefTag();
-                    tag.RecordType1 = createViewModel.RecordTypeText1; 
-                    tag.NdefType1 = createViewModel.NdefTypeText1;
-                    tag.RecordPayload1 = createViewModel.RecordPayloadText1;
-                    if (createViewModel.RecordTypeText2 != null)
+                    tag.RecordType1 = createMulti.RecordTypeText1; 
+                    tag.NdefType1 = createMulti.NdefTypeText1;
+                    tag.RecordPayload1 = createMulti.RecordPayloadText1;
+                    if (createMulti.RecordTypeText2 != null)
                     {
-                        tag.RecordType2 = createViewModel.RecordTypeText2; 
-                        tag.NdefType2 = createViewModel.NdefTypeText2;
-                        tag.RecordPayload2 = createViewModel.RecordPayloadText2;
+                        tag.RecordType2 = createMulti.RecordTypeText2; 
+                        tag.NdefType2 = createMulti.NdefTypeText2;
+                        tag.RecordPayload2 = createMulti.RecordPayloadText2;
                     }
-                    if (createViewModel.RecordTypeText3 != null)
+                    if (createMulti.RecordTypeText3 != null)
                     {
-                        tag.RecordType3 = createViewModel.RecordTypeText3; 
-                        tag.NdefType3 = createViewModel.NdefTypeText3;
-                        tag.RecordPayload3 = createViewModel.RecordPayloadText3;
+                        tag.RecordType3 = createMulti.RecordTypeText3; 
+                        tag.NdefType3 = createMulti.NdefTypeText3;
+                        tag.RecordPayload3 = createMulti.RecordPayloadText3;
                     }
-                    if (createViewModel.RecordTypeText4 != null)
+                    if (createMulti.RecordTypeText4 != null)
                     {
-                        tag.RecordType4 = createViewModel.RecordTypeText4; 
-                        tag.NdefType4 = createViewModel.NdefTypeText4;
-                        tag.RecordPayload4 = createViewModel.RecordPayloadText4;
+                        tag.RecordType4 = createMulti.RecordTypeText4; 
+                        tag.NdefType4 = createMulti.NdefTypeText4;
+                        tag.RecordPayload4 = createMulti.RecordPayloadText4;
                     }
-                    if (createViewModel.RecordTypeText5 != null)
+                    if (createMulti.RecordTypeText5 != null)
                     {
-                        tag.RecordType5 = createViewModel.RecordTypeText5; 
-                        tag.NdefType5 = createViewModel.NdefTypeText5;
-                        tag.RecordPayload5 = createViewModel.RecordPayloadText5;
+                        tag.RecordType5 = createMulti.RecordTypeText5; 
+                        tag.NdefType5 = createMulti.NdefTypeText5;
+                        tag.RecordPayload5 = createMulti.RecordPayloadText5;
                     }
 
                     ViewModel.Tags.Add(tag);
@@ -83,24 +82,24 @@ namespace de.talnolio.Controls
         {
             if (ViewModel.SelectedTag != null)
             {
-                var createViewModel = new CreateMulti(ViewModel.SelectedTag);
-                if (createViewModel.ShowDialog() == false)
+                var createMulti = new CreateMulti(ViewModel.SelectedTag);
+                if (createMulti.ShowDialog() == false)
                 {
-                    ViewModel.SelectedTag.RecordType1 = createViewModel.RecordTypeText1;
-                    ViewModel.SelectedTag.NdefType1 = createViewModel.NdefTypeText1;
-                    ViewModel.SelectedTag.RecordPayload1 = createViewModel.RecordPayloadText1;
-                    ViewModel.SelectedTag.RecordType2 = createViewModel.RecordTypeText2;
-                    ViewModel.SelectedTag.NdefType2 = createViewModel.NdefTypeText2;
-                    ViewModel.SelectedTag.RecordPayload2 = createViewModel.RecordPayloadText2;
-                    ViewModel.SelectedTag.RecordType3 = createViewModel.RecordTypeText3;
-                    ViewModel.SelectedTag.NdefType3 = createViewModel.NdefTypeText3;
-                    ViewModel.SelectedTag.RecordPayload3 = createViewModel.RecordPayloadText3;
-                    ViewModel.SelectedTag.RecordType4 = createViewModel.RecordTypeText4;
-                    ViewModel.SelectedTag.NdefType4 = createViewModel.NdefTypeText4;
-                    ViewModel.SelectedTag.RecordPayload4 = createViewModel.RecordPayloadText4;
-                    ViewModel.SelectedTag.RecordType5 = createViewModel.RecordTypeText5;
-                    ViewModel.SelectedTag.NdefType5 = createViewModel.NdefTypeText5;
-                    ViewModel.SelectedTag.RecordPayload5 = createViewModel.RecordPayloadText5;
+                    ViewModel.SelectedTag.RecordType1 = createMulti.RecordTypeText1;
+                    ViewModel.SelectedTag.NdefType1 = createMulti.NdefTypeText1;
+                    ViewModel.SelectedTag.RecordPayload1 = createMulti.RecordPayloadText1;
+                    ViewModel.SelectedTag.RecordType2 = createMulti.RecordTypeText2;
+                    ViewModel.SelectedTag.NdefType2 = createMulti.NdefTypeText2;
+                    ViewModel.SelectedTag.RecordPayload2 = createMulti.RecordPayloadText2;
+                    ViewModel.SelectedTag.RecordType3 = createMulti.RecordTypeText3;
+                    ViewModel.SelectedTag.NdefType3 = createMulti.NdefTypeText3;
+                    ViewModel.SelectedTag.RecordPayload3 = createMulti.RecordPayloadText3;
+                    ViewModel.SelectedTag.RecordType4 = createMulti.RecordTypeText4;
+                    ViewModel.SelectedTag.NdefType4 = createMulti.NdefTypeText4;
+                    ViewModel.SelectedTag.RecordPayload4 = createMulti.RecordPayloadText4;
+                    ViewModel.SelectedTag.RecordType5 = createMulti.RecordTypeText5;
+                    ViewModel.SelectedTag.NdefType5 = createMulti.NdefTypeText5;
+                    ViewModel.SelectedTag.RecordPayload5 = createMulti.RecordPayloadText5;
 
                     ViewModel.SortList();
                     ViewModel.TagDataGrid.ItemsSource = ViewModel.Tags;
@@ -118,12 +117,12 @@ namespace de.talnolio.Controls
         /// <summary>
         /// A double-click with no selected tag does nothing.
         /// </summary>
-        private void MimeTypeDataGrid_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
+        private void MultiTagDataGrid_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             if (ViewModel.SelectedTag != null) EditTag();
         }
 
-        private void NeuerMimeType_OnClick(object sender, RoutedEventArgs e)
+        private void NeuerMultiTag_OnClick(object sender, RoutedEventArgs e)
         {
             CreateTag();
         }
@@ -145,7 +144,7 @@ namespace de.talnolio.Controls
 
         public void ClearSelection()
         {
-            MimeTypeDataGrid.UnselectAll();
+            MultiTagDataGrid.UnselectAll();
         }
     }
 }

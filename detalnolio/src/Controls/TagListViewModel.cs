@@ -68,8 +68,8 @@ namespace de.talnolio.Controls
                     return;
                 }
 
-                var test = Tags.ElementAt(index);
-                if (test != null)
+                var tag = Tags.ElementAt(index);
+                if (tag != null)
                 {
                     TagDataGrid.UnselectAllCells();
                     RemoveTag();

@@ -10,7 +10,7 @@ namespace de.talnolio.Creators
     /// </summary>
     public partial class CreateUrl : Window
     {
-        private URLTag url;
+        private URLTag urlTag;
         /// <summary>
         /// Static, so every CreateUrl window shares it; init resets it to zero for each new dialog.
         /// </summary>
@@ -20,8 +20,8 @@ namespace de.talnolio.Creators
         {
             this.init();
 
-            url = new URLTag();
-            this.DataContext = this.url;
+            urlTag = new URLTag();
+            this.DataContext = this.urlTag;
             this.TxtUrl.Focus();
         }
 
@@ -30,10 +30,10 @@ namespace de.talnolio.Creators
             this.init();
 
             // Edits bind to a fresh URLTag, so typing doesn't change the passed tag.
-            url = new URLTag();
-            url.url = tag.url;
-            url.created = tag.created;
-            this.DataContext = this.url;
+            urlTag = new URLTag();
+            urlTag.url = tag.url;
+            urlTag.created = tag.created;
+            this.DataContext = this.urlTag;
             this.TxtUrl.Focus();
         }
 
@@ -56,7 +56,7 @@ namespace de.talnolio.Creators
         private void AbbrechenButton_OnClick(object sender, RoutedEventArgs e)
         {
             // GetTag returns null after Cancel or Escape.
-            url = null;
+            urlTag = null;
             this.Close();
         }
 
@@ -73,7 +73,7 @@ namespace de.talnolio.Creators
 
         public URLTag GetTag()
         {
-            return this.url;
+            return this.urlTag;
         }
     }
 }

@@ -79,7 +79,7 @@ namespace de.talnolio.Creators
             NameControl nameControl = new NameControl();
 
             //CompanyData
-            DynamicFormHeader schoolHeader = new DynamicFormHeader(Properties.Resources.vcard_workplace_name);
+            DynamicFormHeader companyHeader = new DynamicFormHeader(Properties.Resources.vcard_workplace_name);
             CompanyControl companyControl = new CompanyControl();
 
             //TelephoneData
@@ -119,7 +119,7 @@ namespace de.talnolio.Creators
             //Add to Controls
             Controls.Add(personalHeader);
             Controls.Add(nameControl);
-            Controls.Add(schoolHeader);
+            Controls.Add(companyHeader);
             Controls.Add(companyControl);
             Controls.Add(phoneHeader);
             Controls.Add(PhoneCreator);
