@@ -104,8 +104,7 @@ namespace de.talnolio
                     {
                         // Decoding after the split keeps an encoded %26 inside its value instead
                         // of splitting on it.
-                        string cleanParam = HttpUtility.UrlDecode(param);
-                        Parameters.Add(cleanParam);
+                        Parameters.Add(HttpUtility.UrlDecode(param));
                     }
                 }
             }

@@ -643,8 +643,7 @@ namespace de.talnolio
             Application.Current.Dispatcher.Invoke(() => Mouse.OverrideCursor = Cursors.Wait);
             UseWaitCursor = true;
             LOG.Debug("Loading project from file: " + filepath);
-            NFCProject project = new NFCProject();
-            project = ProjectSaverLoader.loadProject(filepath);
+            NFCProject project = ProjectSaverLoader.loadProject(filepath);
             if (project != null)
             {
                 // The project name is the last path part with every ".nfcproj" removed, e.g.
@@ -721,8 +720,7 @@ namespace de.talnolio
                 Parameters = new List<string>();
                 foreach (string arg in args)
                 {
-                    string temp = HttpUtility.UrlDecode(arg);
-                    Parameters.Add(temp);
+                    Parameters.Add(HttpUtility.UrlDecode(arg));
                 }
             }
 
@@ -1508,12 +1506,10 @@ namespace de.talnolio
                     {
                         if (!(row[0] is DBNull))
                         {
-                            var rowData = row[0].ToString();
-                            TextTag tag = new TextTag(rowData);
+                            TextTag tag = new TextTag(row[0].ToString());
                             if (!(row[1] is DBNull))
                             {
-                                string RowAltLabel = row[1].ToString();
-                                tag.AltLabel = RowAltLabel;
+                                tag.AltLabel = row[1].ToString();
                             }
                             textControl.ViewModel.Tags.Add(tag);
                         }
@@ -1567,24 +1563,18 @@ namespace de.talnolio
                     {
                         if (!(row[0] is DBNull))
                         {
-                            string o_NdefType1 = (string)row[0];
-                            string o_RecordType1 = (string)row[1];
-                            string o_RecordPayload1 = string.Format("{0}", row[2]);
-                            string o_NdefType2 = (string)row[3];
-                            string o_RecordType2 = (string)row[4];
-                            string o_RecordPayload2 = string.Format("{0}", row[5]);
                             string AltLabel = "";
                             if (row[6] != null)
                             {
                                 AltLabel = row[6].ToString();
                             }
                             MultiNdefTag tag = new MultiNdefTag();
-                            tag.NdefType1 = o_NdefType1;
-                            tag.RecordType1 = o_RecordType1;
-                            tag.RecordPayload1 = o_RecordPayload1;
-                            tag.NdefType2 = o_NdefType2;
-                            tag.RecordType2 = o_RecordType2;
-                            tag.RecordPayload2 = o_RecordPayload2;
+                            tag.NdefType1 = (string)row[0];
+                            tag.RecordType1 = (string)row[1];
+                            tag.RecordPayload1 = string.Format("{0}", row[2]);
+                            tag.NdefType2 = (string)row[3];
+                            tag.RecordType2 = (string)row[4];
+                            tag.RecordPayload2 = string.Format("{0}", row[5]);
                             tag.AltLabel = AltLabel;
                             multiControl.ViewModel.Tags.Add(tag);
                         }
@@ -1601,37 +1591,22 @@ namespace de.talnolio
                     {
                         if (!(row[0] is DBNull))
                         {
-                            string o_NdefType1 = (string)row[0];
-                            string o_RecordType1 = (string)row[1];
-                            string o_RecordPayload1 = string.Format("{0}", row[2]);
-                            string o_NdefType2 = (string)row[3];
-                            string o_RecordType2 = (string)row[4];
-                            string o_RecordPayload2 = string.Format("{0}", row[5]);
-                            string o_NdefType3 = (string)row[6];
-                            string o_RecordType3 = (string)row[7];
-                            string o_RecordPayload3 = string.Format("{0}", row[8]);
-                            string o_NdefType4 = (string)row[9];
-                            string o_RecordType4 = (string)row[10];
-                            string o_RecordPayload4 = string.Format("{0}", row[11]);
-                            string o_NdefType5 = (string)row[12];
-                            string o_RecordType5 = (string)row[13];
-                            string o_RecordPayload5 = string.Format("{0}", row[14]);
                             MultiNdefTag tag = new MultiNdefTag();
-                            tag.NdefType1 = o_NdefType1;
-                            tag.RecordType1 = o_RecordType1;
-                            tag.RecordPayload1 = o_RecordPayload1;
-                            tag.NdefType2 = o_NdefType2;
-                            tag.RecordType2 = o_RecordType2;
-                            tag.RecordPayload2 = o_RecordPayload2;
-                            tag.NdefType3 = o_NdefType3;
-                            tag.RecordType3 = o_RecordType3;
-                            tag.RecordPayload3 = o_RecordPayload3;
-                            tag.NdefType4 = o_NdefType4;
-                            tag.RecordType4 = o_RecordType4;
-                            tag.RecordPayload4 = o_RecordPayload4;
-                            tag.NdefType5 = o_NdefType5;
-                            tag.RecordType5 = o_RecordType5;
-                            tag.RecordPayload5 = o_RecordPayload5;
+                            tag.NdefType1 = (string)row[0];
+                            tag.RecordType1 = (string)row[1];
+                            tag.RecordPayload1 = string.Format("{0}", row[2]);
+                            tag.NdefType2 = (string)row[3];
+                            tag.RecordType2 = (string)row[4];
+                            tag.RecordPayload2 = string.Format("{0}", row[5]);
+                            tag.NdefType3 = (string)row[6];
+                            tag.RecordType3 = (string)row[7];
+                            tag.RecordPayload3 = string.Format("{0}", row[8]);
+                            tag.NdefType4 = (string)row[9];
+                            tag.RecordType4 = (string)row[10];
+                            tag.RecordPayload4 = string.Format("{0}", row[11]);
+                            tag.NdefType5 = (string)row[12];
+                            tag.RecordType5 = (string)row[13];
+                            tag.RecordPayload5 = string.Format("{0}", row[14]);
                             multiControl.ViewModel.Tags.Add(tag);
                         }
                     }
@@ -1667,8 +1642,7 @@ namespace de.talnolio
                             // "12"] gives "Hello Ann, room 12" with label "A1".
                             for (int i = 1; i <= cols; i++)
                             {
-                                string cell_value = row[i].ToString();
-                                parsedTemplateText = parsedTemplateText.Replace("{" + i.ToString() + "}", cell_value);
+                                parsedTemplateText = parsedTemplateText.Replace("{" + i + "}", row[i].ToString());
                             }
                             textControl.ViewModel.Tags.Add(new TextTag(parsedTemplateText, AltLabel));
                         }

@@ -13,12 +13,11 @@ namespace de.talnolio
         {
             InitializeComponent();
 
-            System.Windows.Application current = System.Windows.Application.Current;
-            Window mainWindow = current.MainWindow;
-            // 300 and 320 are the Width and Height from the XAML, so the splash is centred on the
-            // main window. For example, Left 100 and Width 900 give 400.
-            Left = mainWindow.Left + ((mainWindow.Width - 300) / 2);
-            Top = mainWindow.Top + ((mainWindow.Height - 320) / 2);
+            Window mainWindow = System.Windows.Application.Current.MainWindow;
+            // Width and Height come from the XAML, so the splash is centred on the main window.
+            // For example, Left 100, Width 900 and a splash 300 wide give 400.
+            Left = mainWindow.Left + ((mainWindow.Width - Width) / 2);
+            Top = mainWindow.Top + ((mainWindow.Height - Height) / 2);
         }
 
         private readonly Timer timer = new Timer();

@@ -440,7 +440,7 @@ namespace de.talnolio
                 LOG.Info(vcard);
 
                 vcardRecord.Payload = Encoding.UTF8.GetBytes(vcard);
-                bool vrecordValidity = vcardRecord.CheckIfValid();
+                vcardRecord.CheckIfValid();
                 message.Add(vcardRecord);
 
                 // writing ******************
@@ -491,8 +491,7 @@ namespace de.talnolio
 
             if (tagModelToWrite is BinaryTag)
             {
-                byte[] mimedata = null;
-                mimedata = Encoding.UTF8.GetBytes(((BinaryTag)tagModelToWrite).content);
+                byte[] mimedata = Encoding.UTF8.GetBytes(((BinaryTag)tagModelToWrite).content);
 
                 UpdateStatusConsole(Properties.Resources.writeWindow_Writing);
 
@@ -515,18 +514,16 @@ namespace de.talnolio
 
                     if (multiNdefTag.RecordType1 == "U")
                     {
-                        NdefUriRecord uriRecord1 = new NdefUriRecord();
-                        string Text1 = multiNdefTag.RecordPayload1;
-                        uriRecord1.Uri = Text1;
-                        message.Add(uriRecord1);
+                        NdefUriRecord uriRecord = new NdefUriRecord();
+                        uriRecord.Uri = multiNdefTag.RecordPayload1;
+                        message.Add(uriRecord);
                     }
 
                     if (multiNdefTag.RecordType1 == "T")
                     {
-                        NdefTextRecord textRecord1 = new NdefTextRecord();
-                        string Text1 = multiNdefTag.RecordPayload1;
-                        textRecord1.Text = Text1;
-                        message.Add(textRecord1);
+                        NdefTextRecord textRecord = new NdefTextRecord();
+                        textRecord.Text = multiNdefTag.RecordPayload1;
+                        message.Add(textRecord);
                     }
 
                 }
@@ -548,18 +545,16 @@ namespace de.talnolio
 
                         if (multiNdefTag.RecordType2 == "U")
                         {
-                            NdefUriRecord uriRecord1 = new NdefUriRecord();
-                            string Text1 = multiNdefTag.RecordPayload2;
-                            uriRecord1.Uri = Text1;
-                            message.Add(uriRecord1);
+                            NdefUriRecord uriRecord = new NdefUriRecord();
+                            uriRecord.Uri = multiNdefTag.RecordPayload2;
+                            message.Add(uriRecord);
                         }
 
                         if (multiNdefTag.RecordType2 == "T")
                         {
-                            NdefTextRecord textRecord1 = new NdefTextRecord();
-                            string Text1 = multiNdefTag.RecordPayload2;
-                            textRecord1.Text = Text1;
-                            message.Add(textRecord1);
+                            NdefTextRecord textRecord = new NdefTextRecord();
+                            textRecord.Text = multiNdefTag.RecordPayload2;
+                            message.Add(textRecord);
                         }
 
                     }
@@ -582,18 +577,16 @@ namespace de.talnolio
 
                         if (multiNdefTag.RecordType3 == "U")
                         {
-                            NdefUriRecord uriRecord1 = new NdefUriRecord();
-                            string Text1 = multiNdefTag.RecordPayload3;
-                            uriRecord1.Uri = Text1;
-                            message.Add(uriRecord1);
+                            NdefUriRecord uriRecord = new NdefUriRecord();
+                            uriRecord.Uri = multiNdefTag.RecordPayload3;
+                            message.Add(uriRecord);
                         }
 
                         if (multiNdefTag.RecordType3 == "T")
                         {
-                            NdefTextRecord textRecord1 = new NdefTextRecord();
-                            string Text1 = multiNdefTag.RecordPayload3;
-                            textRecord1.Text = Text1;
-                            message.Add(textRecord1);
+                            NdefTextRecord textRecord = new NdefTextRecord();
+                            textRecord.Text = multiNdefTag.RecordPayload3;
+                            message.Add(textRecord);
                         }
 
                     }
@@ -617,18 +610,16 @@ namespace de.talnolio
 
                         if (multiNdefTag.RecordType4 == "U")
                         {
-                            NdefUriRecord uriRecord1 = new NdefUriRecord();
-                            string Text1 = multiNdefTag.RecordPayload4;
-                            uriRecord1.Uri = Text1;
-                            message.Add(uriRecord1);
+                            NdefUriRecord uriRecord = new NdefUriRecord();
+                            uriRecord.Uri = multiNdefTag.RecordPayload4;
+                            message.Add(uriRecord);
                         }
 
                         if (multiNdefTag.RecordType4 == "T")
                         {
-                            NdefTextRecord textRecord1 = new NdefTextRecord();
-                            string Text1 = multiNdefTag.RecordPayload4;
-                            textRecord1.Text = Text1;
-                            message.Add(textRecord1);
+                            NdefTextRecord textRecord = new NdefTextRecord();
+                            textRecord.Text = multiNdefTag.RecordPayload4;
+                            message.Add(textRecord);
                         }
 
                     }
@@ -651,18 +642,16 @@ namespace de.talnolio
 
                         if (multiNdefTag.RecordType5 == "U")
                         {
-                            NdefUriRecord uriRecord1 = new NdefUriRecord();
-                            string Text1 = multiNdefTag.RecordPayload5;
-                            uriRecord1.Uri = Text1;
-                            message.Add(uriRecord1);
+                            NdefUriRecord uriRecord = new NdefUriRecord();
+                            uriRecord.Uri = multiNdefTag.RecordPayload5;
+                            message.Add(uriRecord);
                         }
 
                         if (multiNdefTag.RecordType5 == "T")
                         {
-                            NdefTextRecord textRecord1 = new NdefTextRecord();
-                            string Text1 = multiNdefTag.RecordPayload5;
-                            textRecord1.Text = Text1;
-                            message.Add(textRecord1);
+                            NdefTextRecord textRecord = new NdefTextRecord();
+                            textRecord.Text = multiNdefTag.RecordPayload5;
+                            message.Add(textRecord);
                         }
 
                     }
@@ -732,7 +721,7 @@ namespace de.talnolio
                 LOG.Info(vcard);
                 
                 vcardRecord.Payload = Encoding.UTF8.GetBytes(vcard);
-                bool vrecordValidity = vcardRecord.CheckIfValid();
+                vcardRecord.CheckIfValid();
                 records.Add(vcardRecord);
 
                 tagufr.NdefRecords = records;

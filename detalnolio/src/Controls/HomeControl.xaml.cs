@@ -57,8 +57,8 @@ namespace de.talnolio.Controls
                 try
                 {
                     LOG.Debug("Loading UFR-SDK for devices");
-                    INfcApi ufrApi = new NfcApiUfr();
-                    ufrDevices = ((NfcApiUfr) ufrApi).GetAllReaders();
+                    NfcApiUfr ufrApi = new NfcApiUfr();
+                    ufrDevices = ufrApi.GetAllReaders();
                 }
                 catch(Exception e)
                 {
@@ -149,8 +149,7 @@ namespace de.talnolio.Controls
         /// </summary>
         public void UpdateHistory()
         {
-            List<Model.BaseTag> newSortedList = new List<Model.BaseTag>(tags);
-            newSortedList = this.tags.ToList();
+            List<Model.BaseTag> newSortedList = this.tags.ToList();
             newSortedList.Sort((y, x) => DateTime.Compare(x.GetSortableWrittenTime(), y.GetSortableWrittenTime()));
             newSortedList.RemoveAll((item) => item.timesWritten ==0);
             tags = new BindingList<Model.BaseTag>(newSortedList);

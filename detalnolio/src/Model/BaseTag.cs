@@ -120,7 +120,7 @@ namespace de.talnolio.Model
                 return subsize + 5;
             }
             else
-                return subsize + 3;
+                return subsize + NDEF_OVERHEAD;
         }
 
 

@@ -90,7 +90,7 @@ namespace de.talnolio.Model
 
         static int GetHexVal(char hex)
         {
-            int val = (int)hex;
+            int val = hex;
             // Maps '0'-'9' (codes below 58), 'A'-'F' (below 97) and 'a'-'f' to 0..15 by
             // subtracting 48, 55 or 87, e.g. 'F' (70) - 55 = 15.
             return val - (val < 58 ? 48 : (val < 97 ? 55 : 87));

@@ -180,8 +180,7 @@ namespace de.talnolio.VCardSDK
             // N needs at least a first or a last name. Example: "N:Mustermann;Max;;Dr.;".
             if ((p.Firstname != null && p.Firstname.Length > 0) || (p.Lastname != null && p.Lastname.Length > 0))
             {
-                string name = "";
-                name = Name.Replace("%firstname%", p.Firstname).Replace("%lastname%", p.Lastname);
+                string name = Name.Replace("%firstname%", p.Firstname).Replace("%lastname%", p.Lastname);
                 if (p.Prefix != null && p.Prefix.Length > 0)
                 {
                     name = name.Replace("%prefixes%", p.Prefix);
