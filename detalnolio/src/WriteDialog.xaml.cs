@@ -151,7 +151,7 @@ namespace de.talnolio
                 // and are enabled only when all three checks pass.
                 bool hardwareCheckFailed = false;
 
-                myUpDownControl.ValueChanged += ArgumentChanged;
+                counterLimitField.ValueChanged += CounterLimitField_OnValueChanged;
 
 
                 CodingmachineLabel.Visibility = Visibility.Visible;
@@ -1213,7 +1213,7 @@ namespace de.talnolio
 
                     // The field's Value is null when it is empty, so .Value throws here. The catch
                     // then marks the field red, reports the missing limit and leaves the motor off.
-                    counterLimit = myUpDownControl.Value.Value;
+                    counterLimit = counterLimitField.Value.Value;
                     UpdateWriteLog(string.Empty, true);
                     // Monitoring begins here rather than in the constructor in machine mode, so no
                     // tag is handled before the first Start.
@@ -1221,7 +1221,7 @@ namespace de.talnolio
                 }
                 catch
                 { 
-                    myUpDownControl.BorderBrush = System.Windows.Media.Brushes.Red; 
+                    counterLimitField.BorderBrush = System.Windows.Media.Brushes.Red; 
                     UpdateStatusConsole(Properties.Resources.writeWindow_codingmachine_missingLimit); 
                     return;
                 }
@@ -1260,10 +1260,10 @@ namespace de.talnolio
 
         }
 
-        private void ArgumentChanged(object sender, RoutedPropertyChangedEventArgs<Object> e)
+        private void CounterLimitField_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<Object> e)
         {
             // Clears the red border left by a missing limit on Start.
-            myUpDownControl.BorderBrush = System.Windows.Media.Brushes.Black;
+            counterLimitField.BorderBrush = System.Windows.Media.Brushes.Black;
             UpdateStatusConsole(Properties.Resources.writeWindow_waitingForTag);
         }
 

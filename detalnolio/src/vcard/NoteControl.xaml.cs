@@ -60,7 +60,7 @@ namespace de.talnolio.vcard
             OnRemoveButtonClickedDelegate(this, null);
         }
 
-        private void emailText_TextChanged(object sender, TextChangedEventArgs e)
+        private void notizText_TextChanged(object sender, TextChangedEventArgs e)
         {
         }
     }
