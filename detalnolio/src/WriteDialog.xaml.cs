@@ -814,7 +814,7 @@ namespace de.talnolio
             }
 
             // A blank current master key stands for the factory key, as in CreateDna.
-            string masterKey = string.IsNullOrEmpty(currentMasterKey) ? "00000000000000000000000000000000" : currentMasterKey;
+            string masterKey = string.IsNullOrEmpty(currentMasterKey) ? DNATag.FACTORY_MASTER_KEY : currentMasterKey;
             if (currentWriteSuccessfull && changeDnaKeys && !ufrUtil.ChangeDnaKeys(tag, masterKey, newMasterKey, sdmMetaKey, sdmFileKey))
             {
                 currentWriteSuccessfull = false;

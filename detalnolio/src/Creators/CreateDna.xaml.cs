@@ -71,7 +71,7 @@ namespace de.talnolio.Creators
             // OK.
             if(TxtCurrentMasterKey.Text == "")
             {
-                TxtCurrentMasterKey.Text = "00000000000000000000000000000000";
+                TxtCurrentMasterKey.Text = DNATag.FACTORY_MASTER_KEY;
             }
             // Closes only with no validation errors, a non-empty url and a 32-character current
             // key. Otherwise the dialog stays open without a message. The other keys are copied

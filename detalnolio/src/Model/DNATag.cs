@@ -9,6 +9,11 @@ namespace de.talnolio.Model
     /// </summary>
     public class DNATag : BaseTag
     {
+        /// <summary>
+        /// The master key a new tag comes with. A blank current master key stands for it.
+        /// </summary>
+        public const string FACTORY_MASTER_KEY = "00000000000000000000000000000000";
+
         public DNATag()
         {
             tagType = TagType.DNA;
