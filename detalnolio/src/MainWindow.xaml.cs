@@ -581,7 +581,7 @@ namespace de.talnolio
             if (!ProjectSaverLoader.saveProject(saveFilePath, project))
             {
                 Application.Current.Dispatcher.Invoke(() => Mouse.OverrideCursor = null);
-                MessageBox.Show("Projektdatei " + saveFilePath + " konnte nicht gespeichert werden.", Properties.Resources.mainWindow_PathError, MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowSaveFailed(saveFilePath);
                 return false;
             }
             Properties.Settings.Default.projectPath = saveFilePath;
@@ -598,6 +598,14 @@ namespace de.talnolio
             Application.Current.Dispatcher.Invoke(() => Mouse.OverrideCursor = null);
             return true;
 
+        }
+
+        /// <summary>
+        /// Tells the user that the project file could not be written.
+        /// </summary>
+        private void ShowSaveFailed(string path)
+        {
+            MessageBox.Show("Projektdatei " + path + " konnte nicht gespeichert werden.", Properties.Resources.mainWindow_PathError, MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         /// <summary>
@@ -628,7 +636,7 @@ namespace de.talnolio
                 }
                 else
                 {
-                    MessageBox.Show("Projektdatei " + saveFilePath + " konnte nicht gespeichert werden.", Properties.Resources.mainWindow_PathError, MessageBoxButton.OK, MessageBoxImage.Error);
+                    ShowSaveFailed(saveFilePath);
                 }
             }
             Application.Current.Dispatcher.Invoke(() => Mouse.OverrideCursor = null);
